@@ -1,0 +1,523 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Plain settings are static PlayerPrefs values. Progress is stored as AES-encrypted text and
+/// cached per instance, so Awake must run before any encoded read or write.
+/// </summary>
+public class UserPrefs : MonoBehaviour {
+
+    private struct DynData {
+        public string el;
+        public int val;
+    }
+    private struct DynItems {
+        public string index;
+        public List<DynData> d;
+    }
+
+    private List<DynData> dynData;
+    private List<DynItems> dI;
+
+    public static string Lang {
+        get {
+            return PlayerPrefs.GetString("x_00eff5");
+        }
+        set {
+            PlayerPrefs.SetString("x_00eff5", value);
+        }
+    }
+
+    public static int getMusicIndex(int index) {
+        // The slot is index times two, so index 3 uses key "x_04cf206".
+        return UnityEngine.PlayerPrefs.GetInt("x_04cf20" + (index * 2));
+    }
+
+    public static void setMusicIndex(int index, int value) {
+        PlayerPrefs.SetInt("x_04cf20" + (index * 2), value);
+    }
+
+    public static bool isMusicMuted(int index) {
+        // Only 916 means muted. A missing key reads as 0 and so as unmuted.
+        return UnityEngine.PlayerPrefs.GetInt("x_04cf10" + (index * 2)) == 916 ? true : false;
+    }
+
+    public static void setMusicMute(int index, bool value) {
+        PlayerPrefs.SetInt("x_04cf10" + (index * 2), value ? 916 : 504);
+    }
+
+    // CAR
+    public static int Car {
+        get {
+            return PlayerPrefs.GetInt("x_00e259f1");
+        }
+        set {
+            PlayerPrefs.SetInt("x_00e259f1", value);
+        }
+    }
+
+    // camera
+    public static int GameCamera {
+        get {
+            return PlayerPrefs.GetInt("x_01f1090b");
+        }
+        set {
+            PlayerPrefs.SetInt("x_01f1090b", value);
+        }
+    }
+
+    // steering wheel / Accelerometer control
+    public static int CarAxisControl {
+        get {
+            return PlayerPrefs.GetInt("x_01f1a90b");
+        }
+        set {
+            PlayerPrefs.SetInt("x_01f1a90b", value);
+        }
+    }
+
+    // gas / brake button
+    public static int CarGasButton {
+        get {
+            return PlayerPrefs.GetInt("x_07a9d22e");
+        }
+        set {
+            PlayerPrefs.SetInt("x_07a9d22e", value);
+        }
+    }
+
+    /*
+     * ENCODED PARAMETERS 
+     */
+
+    // param money
+    public int Money {
+        get {
+            return getInt("x_00ab15a", "PLACEHOLDER_MONEY_KEY");
+        }
+        set {
+            setInt("x_00ab15a", value, "PLACEHOLDER_MONEY_KEY");
+        }
+    }
+
+    // get/set carBought
+    public int CarBoughtGet(int car = -1) {
+        // if it is a current car
+        if (car == -1) {
+            car = UserPrefs.Car;
+        }
+
+        // get id from base array
+        car = ItemsData.list[0][car].id;
+
+        int p;
+        // The product is computed before joining, so car id 2 gives key "x_028b10380". Bought
+        // means the stored value equals the car id, so car id 0 reads as bought even when nothing
+        // was stored.
+        p = getInt("x_0" + (car * 14) + "b" + (((car + 1) * 119) - 11) * (car * 15), "PLACEHOLDER_BOUGHT_KEY" + (car * 12));
+        return p == car ? 1 : 0;
+    }
+    public void CarBoughtSet(int car = -1) {
+        // if it is a current car
+        if (car == -1) {
+            car = UserPrefs.Car;
+        }
+
+        // get id from base array
+        car = ItemsData.list[0][car].id;
+
+        setInt("x_0" + (car * 14) + "b" + (((car + 1) * 119) - 11) * (car * 15), (int)car, "PLACEHOLDER_BOUGHT_KEY" + (car * 12));
+    }
+
+    public void CarItemBuy(int type, int value, int car = -1) {
+        // if it is a current car
+        if (car == -1) {
+            car = UserPrefs.Car;
+        }
+
+        // get id from base array
+        car = ItemsData.list[0][car].id;
+    }
+
+    /// <summary>
+    /// Maps a list position to the car id; -1 means the current car.
+    /// </summary>
+    public int _carId(int car = -1) {
+        // if it is a current car
+        if (car == -1) {
+            car = UserPrefs.Car;
+        }
+
+        return ItemsData.list[0][car].id;
+    }
+
+
+    // get ID color (body color)
+    public int CarColor {
+        get {
+            int saveInDefaultColor = 0;
+            int car = ItemsData.list[0][UserPrefs.Car].id;
+
+            // This is checked before getInt, which creates a missing key. On first read cars 2 and
+            // 3 get colors 5 and 1 and save them; other cars default to 0.
+            if (!PlayerPrefs.HasKey("x_0b" + car + "fc" + (((car + 3) * 478) - 118 / (car + 3)))) {
+                if (car == 2) {
+                    saveInDefaultColor = 5;
+                }
+                else if (car == 3) {
+                    saveInDefaultColor = 1;
+                }
+            }
+
+
+            // Car id 2 gives key "x_0b2fc2367" (2390 - 118/5) and second argument
+            // "16PLACEHOLDER_COLOR_KEY", since car + 14 is added before joining.
+            int t = getInt("x_0b" + car + "fc" + (((car + 3) * 478) - 118 / (car + 3)), car + 14 + "PLACEHOLDER_COLOR_KEY");
+
+            if (saveInDefaultColor != 0) {
+                t = CarColor = saveInDefaultColor;
+            }
+
+            return t;
+
+        }
+        set {
+            int car = ItemsData.list[0][UserPrefs.Car].id;
+            setInt("x_0b" + car + "fc" + (((car + 3) * 478) - 118 / (car + 3)), value, car + 14 + "PLACEHOLDER_COLOR_KEY");
+        }
+    }
+    
+    // score
+    public int Score {
+        get {
+            return getInt("x_01af51b", "PLACEHOLDER_SCORE_KEY");
+        }
+        set {
+            setInt("x_01af51b", value, "PLACEHOLDER_SCORE_KEY");
+        }
+    }
+
+    /* ENGINE BLOCKS */
+    public int CarEngineGet(int index, int car = -1) {
+        // if it is a current car
+        if (car == -1) {
+            car = UserPrefs.Car;
+        }
+
+        // get id from base array
+        car = ItemsData.list[0][car].id;
+        // Car id 0 with index 0 gives key "x_00c108584" and second argument
+        // "PLACEHOLDER_ENGINE_KEY12".
+        return getInt("x_0" + (car * 14) + "c" + (((car + 1) * 119) - 11) + (((index+5) * 119) - 11), "PLACEHOLDER_ENGINE_KEY" + ((car + 1) * (index + 12)));
+    }
+    public void CarEngineSet(int index, int value, int car = -1) {
+        // if it is a current car
+        if (car == -1) {
+            car = UserPrefs.Car;
+        }
+
+        // get id from base array
+        car = ItemsData.list[0][car].id;
+        setInt("x_0" + (car * 14) + "c" + (((car + 1) * 119) - 11) + (((index + 5) * 119) - 11), value, "PLACEHOLDER_ENGINE_KEY" + ((car + 1) * (index + 12)));
+    }
+
+    // set int in a PlayerPrefs
+    public void setInt(string el, int value, string c1 = "PLACEHOLDER_DEFAULT_KEY") {
+        // Only keys already read through getInt are written; an unread key is left untouched. If
+        // the stored text no longer decrypts to the cached value, 0 is stored and cached instead.
+        string f1 = PlayerPrefs.GetString(el);
+
+        // check
+        int checkValue = -2;
+        for (int i = 0; i < dynData.Count; i++) {
+            if (dynData[i].el == el) {
+                checkValue = dynData[i].val;
+                if (checkValue.ToString() == Crypto.DecryptStringAES(f1, c1)) {
+                    PlayerPrefs.SetString(el, Crypto.EncryptStringAES(value.ToString(), c1));
+                }
+                else {
+                    value = 0;
+                    PlayerPrefs.SetString(el, Crypto.EncryptStringAES(0.ToString(), c1));
+                }
+                dynData[i] = new DynData { el=el, val=value };
+            }
+                
+        }
+    }
+
+    // get int from a PlayerPrefs
+    public int getInt(string el, string c1 = "PLACEHOLDER_DEFAULT_KEY") {
+
+
+        // After the first read, the cached value wins over PlayerPrefs.
+        for (int i = 0; i < dynData.Count; i++) {
+            if (dynData[i].el == el) {
+                return dynData[i].val;
+            }
+        }
+
+        // encrypted
+        string f1 = PlayerPrefs.GetString(el);
+
+        // by default
+        int a = 0;
+
+        // A missing or "0" entry is stored as encrypted "0" and read as 0. Other text must decrypt
+        // to an integer, or Convert throws.
+        if (f1 == string.Empty || f1 == "0") {
+            PlayerPrefs.SetString(el, Crypto.EncryptStringAES("0", c1));
+        }
+        else {
+            a = System.Convert.ToInt32(Crypto.DecryptStringAES(f1, c1));
+        }
+
+        // save to ram
+        dynData.Add(new DynData { el=el, val = a });
+
+        return a;
+    }
+
+    // dynamic parameters
+    private int _getRamValueByIndexIdAndElId(int indexId, int elId) {
+        if (indexId < 0 || indexId > (dI.Count-1)) {
+            return 0;
+        }
+
+        if (elId < 0 || elId > dI[indexId].d.Count - 1) {
+            return 0;
+        }
+
+        return dI[indexId].d[elId].val;
+    }
+
+    private int _getRamIndexId(string index) {
+        int positionInRam = -1;
+        for (int i = 0; i < dI.Count; i++) {
+            if (dI[i].index == index) {
+                positionInRam = i;
+                break;
+            }
+        }
+        return positionInRam;
+    }
+
+    private int _getRamElIdByIndexId(int indexId, string ramEl) {
+        // ram element id
+        if (indexId < 0 || indexId > (dI.Count - 1)) {
+            return -1;
+        }
+
+        for (int r = 0; r < dI[indexId].d.Count; r++) {
+            if (dI[indexId].d[r].el == ramEl) {
+                return r;
+            }
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// Stored text looks like "4=3;1=2;". Empty or "0" text gives an empty list. Pairs without
+    /// exactly one "=" or with a non-integer value are dropped.
+    /// </summary>
+    private DynItems _getFromRom(string index, string c1 = "PLACEHOLDER_ITEMS_KEY") {
+        // load
+        DynItems tDI = new DynItems {
+            index = index,
+            d = new List<DynData>()
+        };
+
+        // get from rom
+        string f = Crypto.DecryptStringAES(PlayerPrefs.GetString(index), c1);
+
+        if (f == string.Empty || f == "0") {
+            // needed to create this section
+            return tDI;
+        }
+
+        string[] f2 = f.Split(";".ToCharArray());
+
+        if (f2 == null) {
+            return tDI;
+        }
+        else {
+            // explode each
+            for (int i = 0; i < f2.Length; i++) {
+                // explode each
+                string[] f3 = f2[i].Split("=".ToCharArray());
+
+                if (f3 == null || f3.Length != 2) {
+                    continue;
+                }
+
+                int value = 0;
+                try {
+                    value = System.Convert.ToInt32(f3[1]);
+                } catch (System.Exception) {
+                    continue;
+                }
+
+                tDI.d.Add(new DynData { el = f3[0], val = value });
+            }
+        }
+
+        return tDI;
+    }
+
+    // update ram info, and get RT index from rom
+    private int _reloadItemsIntoRam(string index, string c1 = "PLACEHOLDER_ITEMS_KEY") {
+        // is in RAM ?
+        int positionInRam = _getRamIndexId(index);
+
+        // Always rereads PlayerPrefs and replaces any cached list, so the returned position points
+        // at fresh data.
+        if (positionInRam == -1) {
+            // eh? Load!
+            dI.Add(_getFromRom(index, c1));
+            positionInRam = dI.Count - 1;
+        }
+        else {
+            // update
+            dI[positionInRam] = _getFromRom(index, c1);
+        }
+
+        return positionInRam;
+    }
+
+    // replace values by key INT -> INT in specified place
+    private void _replaceRamValuesByIndex(int indexId, int from, int to) {
+        // bad ID 
+        if (indexId < 0 || indexId > (dI.Count - 1)) {
+            return;
+        }
+
+        for (int i = 0; i < dI[indexId].d.Count; i++) {
+            if (dI[indexId].d[i].val == from) {
+                dI[indexId].d[i] = new DynData { el=dI[indexId].d[i].el, val = to };
+            }
+        }
+    }
+
+    // replace value in place of el in RAM array index
+    private bool _replaceRamValueByIndexAndElementId(int indexId, int ramElementId, int to) {
+        // bad ID 
+        if (indexId < 0 || indexId > (dI.Count - 1)) {
+            return false;
+        }
+
+        if (ramElementId >= 0 && ramElementId < dI[indexId].d.Count) {
+            dI[indexId].d[ramElementId] = new DynData { el = dI[indexId].d[ramElementId].el, val = to };
+            return true;
+        }
+
+        return false;
+    }
+
+    // car element index
+    private string __cIndex(int carId, int listElementId) {
+        // Car 1 with category 2 gives "x_04d29f4bfe33".
+        return "x_0" + (listElementId + (carId * 2)) + "d" + (carId + listElementId + 26) + "f" + ((listElementId) * 2) + "bfe3" + (carId + 2);
+    }
+    // car element C_1eger(module password)
+    private string __cC1(int carId, int listElementId) {
+        return "PLACEHOLDER_ITEM_KEY_" + (carId) + "_" + (listElementId);
+    }
+
+    // put to rom
+    public void itemSet(int carId, int categoryId, int elementId) {
+        // reload from ROM 
+        int p = _reloadItemsIntoRam(__cIndex(carId, categoryId), __cC1(carId, categoryId));
+
+        // bough yet?
+        _replaceRamValuesByIndex(p, 3, 2);
+
+        // Value 3 marks the chosen element. Elements that held 3 drop to 2 first, so only one 3
+        // remains per car and category.
+        if (!_replaceRamValueByIndexAndElementId(p, _getRamElIdByIndexId(p, elementId.ToString()), 3)) {
+            // append new one
+            dI[p].d.Add(new DynData { el = elementId.ToString(), val = 3 });
+        }
+
+        // write to rom
+        string data = string.Empty;
+        // Rebuilds the whole list, for example "0=2;4=3;", and encrypts it with the same index and
+        // key it was read with.
+        for (int i = 0; i < dI[p].d.Count; i++) {
+           data += (dI[p].d[i].el + "=" + dI[p].d[i].val + ";");
+        }
+
+        if (data == string.Empty) {
+            return;
+        }
+
+        PlayerPrefs.SetString(__cIndex(carId, categoryId), Crypto.EncryptStringAES(data, __cC1(carId, categoryId)));
+    }
+
+    // get from rom
+    public int itemGet(int carId, int categoryId, int elementId) {
+        // is in RAM ?
+        int positionInRam = _getRamIndexId( __cIndex(carId, categoryId));
+        // With no cached list, both lookups return -1 and give 0, and the list is then read once
+        // from PlayerPrefs. An element missing from the list yields 0.
+        int ramElId = _getRamElIdByIndexId(positionInRam, elementId.ToString());
+        int ramValue = _getRamValueByIndexIdAndElId(positionInRam, ramElId);
+
+        if (positionInRam != -1) {
+            return ramValue;
+        }
+
+        // update
+        dI.Add(_getFromRom(__cIndex(carId, categoryId), __cC1(carId, categoryId)));
+        
+        // last but not least
+        positionInRam = _getRamIndexId(__cIndex(carId, categoryId));
+        ramElId = _getRamElIdByIndexId(positionInRam, elementId.ToString());
+        ramValue = _getRamValueByIndexIdAndElId(positionInRam, ramElId);
+
+        return ramValue;
+    }
+
+    // get el by value
+    public string elGetbyVal(int carId, int categoryId, int val) {
+        // is in RAM ?
+        int positionInRam = _getRamIndexId(__cIndex(carId, categoryId));
+
+        if (positionInRam == -1) {
+            // load
+            dI.Add(_getFromRom(__cIndex(carId, categoryId), __cC1(carId, categoryId)));
+        }
+
+        positionInRam = _getRamIndexId(__cIndex(carId, categoryId));
+
+        // Returns the first element holding val, so 3 gives the chosen one; returns an empty
+        // string if none matches.
+        for (int i = 0; i < dI[positionInRam].d.Count; i++) {
+            if (dI[positionInRam].d[i].val == val) {
+                return dI[positionInRam].d[i].el;
+            }
+        }
+
+        return string.Empty;
+    }
+
+    
+    
+    private void toDefault() {
+    }
+
+    void Awake() {
+        dynData = new List<DynData>();
+        dI = new List<DynItems> {  };
+    }
+
+    public static bool hasKey(string param) {
+        return UnityEngine.PlayerPrefs.HasKey(param);
+    }
+
+    /// <summary>
+    /// Deletes every key, settings included. Lists and values already cached by an instance stay in
+    /// memory.
+    /// </summary>
+    public static void Reset() {
+        UnityEngine.PlayerPrefs.DeleteAll();
+    }
+}
