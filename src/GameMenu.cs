@@ -223,7 +223,7 @@ public class GameMenu : MonoBehaviour
             // Рисуем очки
             GameObject.Find(panels[0].name + "/PanelAchieve/TextPoints").GetComponent<Text>().text = keeper.GWord("score") + guiScript.getPoints().ToString() + keeper.GWord("m");
 
-            GameObject scoreText = GameObject.Find(panels[0].name + "/PanelAchieve/TextNewScore");
+            GameObject scoreText = panels[0].transform.Find("PanelAchieve/TextNewScore").gameObject;
             // A new-score banner appears only when this run strictly beats the stored score.
             scoreText.SetActive(guiScript.getPoints() > FindObjectOfType<UserPrefs>().Score ? true : false);
             if (scoreText.activeSelf) {

@@ -171,7 +171,7 @@ public class ShopPan : MonoBehaviour {
             else
             {
 				//Cent-Title Text
-                Text tempCenter = GameObject.Find(this.name + "/" + buttons[i].name + "/TextCost").GetComponent<Text>();
+                Text tempCenter = buttons[i].transform.Find("TextCost").GetComponent<Text>();
 				//Down Left-Text : Level
                 Text tempDownLeft = GameObject.Find(this.name + "/" + buttons[i].name + "/TextLevel").GetComponent<Text>();
                 string levelText = keeper.GWord("Level");
