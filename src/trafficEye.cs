@@ -11,7 +11,7 @@ public class trafficEye : MonoBehaviour {
     if (Physics.Raycast(ray, out hit, distance)) {
       if ((hit.rigidbody != null) && (! hit.collider.isTrigger)) {
           try {
-            if (Physics.Raycast(ray, out hit, distance / 2)) {// attacking
+            if (hit.distance <= distance / 2) {// attacking
               if (GetComponentInParent<Rigidbody>().velocity.magnitude > hit.collider.attachedRigidbody.velocity.magnitude) return 2;
             }
             if (GetComponentInParent<Rigidbody>().velocity.magnitude > hit.collider.attachedRigidbody.velocity.magnitude) return 1;
