@@ -1,0 +1,37 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the example does and drives it with the example's commands.</summary>
+static class Play
+{
+    // A first start: no saved preferences.
+    public static void Fresh()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Restart();
+    }
+
+    // A restart of the program: the preferences file stays.
+    public static void Restart()
+    {
+        Engine.Reset();
+        Random.InitState(7);
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        Engine.Frame();
+    }
+
+    public static string Do(params string[] commands)
+    {
+        StringWriter output = new StringWriter();
+        foreach (string c in commands) Program.Command(c, output);
+        return output.ToString();
+    }
+
+    public static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+}
