@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,9 +9,10 @@ using Xunit;
 /// <summary>Starts the game as the example does and drives it with the example's commands.</summary>
 static class Play
 {
-    // A first start: no saved preferences.
+    // A first start on an English machine: no saved preferences.
     public static void Fresh()
     {
+        CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
         Engine.Reset();
         PlayerPrefs.DeleteAll();
         Restart();
