@@ -72,7 +72,6 @@ namespace UnityEngine
     {
         Material[] instances;
 
-        public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
 
         public Material sharedMaterial {

@@ -17,7 +17,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
