@@ -47,13 +47,16 @@ public class RunTests
         Play.Do("wait 1");
     }
 
-    // The gift's prize, chosen by seeding the random draw that GiftPickup makes (0 boost, 1 coins x2, 2 ignore traffic).
+    // Runs the car over the gift box; seeding the random draw that the pickup makes chooses the prize (0 boost, 1 coins x2, 2 ignore traffic).
     static void Prize(int id)
     {
         int seed = 0;
         do Random.InitState(++seed); while (Random.Range(0, 3) != id);
         Random.InitState(seed);
-        Play.Find<endlessObjects>().GiftPickup();
+        GameObject box = Play.Find<endlessObjects>().GetComponentInChildren<giftBox>().gameObject;
+        box.SetActive(true);
+        box.transform.position = Car.position + Vector3.up * 0.5f;
+        Engine.Frame();
     }
 
     static bool Shown(string name) { return GameObject.Find(name) != null; }
