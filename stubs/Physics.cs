@@ -99,8 +99,7 @@ namespace UnityEngine
             WheelCollider[] wheels = body.GetComponentsInChildren<WheelCollider>()
                 .Where(w => w.enabled && w.gameObject.activeInHierarchy && w.attachedRigidbody == body).ToArray();
             if (wheels.Length > 0) {
-                Vector3 fwd = body.transform.forward;
-                fwd = new Vector3(fwd.x, 0, fwd.z).normalized;
+                Vector3 fwd = Heading(body);
                 float s = Vector3.Dot(body.velocity, fwd);
                 s += wheels.Sum(w => w.motorTorque / w.radius) / body.mass * dt;
                 float slow = (wheels.Sum(w => w.brakeTorque / w.radius) / body.mass + RollingDrag) * dt;
@@ -109,19 +108,24 @@ namespace UnityEngine
                 if (!body.freezeRotation && steer != 0f) {
                     float turn = (float)(s * Math.Tan(steer * Math.PI / 180.0) / WheelBase * 180.0 / Math.PI) * dt;
                     body.transform.rotation = Quaternion.AngleAxis(turn, Vector3.up) * body.transform.rotation;
-                    fwd = body.transform.forward;
-                    fwd = new Vector3(fwd.x, 0, fwd.z).normalized;
+                    fwd = Heading(body);
                 }
                 body.velocity = fwd * s;
             }
             body.transform.position += body.velocity * dt;
         }
 
+        // The body's forward direction in the x-z plane.
+        static Vector3 Heading(Rigidbody body)
+        {
+            Vector3 fwd = body.transform.forward;
+            return new Vector3(fwd.x, 0, fwd.z).normalized;
+        }
+
         static bool Live(Collider c) { return c.enabled && !c.destroyed && c.gameObject.activeInHierarchy; }
 
-        static bool Overlap(BoxCollider a, BoxCollider b)
+        static bool Overlap(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
         {
-            Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
             return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
         }
 
@@ -130,12 +134,13 @@ namespace UnityEngine
         {
             BoxCollider[] boxes = colliders.OfType<BoxCollider>().Where(Live).ToArray();
             Rigidbody[] owner = boxes.Select(b => b.attachedRigidbody).ToArray();
+            Vector3[] min = boxes.Select(b => b.Min).ToArray(), max = boxes.Select(b => b.Max).ToArray();
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Length; i++) {
                 if (owner[i] == null) continue;
                 for (int j = 0; j < boxes.Length; j++) {
                     if (owner[j] == owner[i] || (owner[j] != null && j < i)) continue;
-                    if (Overlap(boxes[i], boxes[j])) now.Add((boxes[i], boxes[j]));
+                    if (Overlap(min[i], max[i], min[j], max[j])) now.Add((boxes[i], boxes[j]));
                 }
             }
             foreach (var pair in now) if (!contacts.Contains(pair)) Report(pair.Item1, pair.Item2, true);

@@ -150,23 +150,23 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>
-        /// A TextAsset from the Resources folder beside the game, a prefab or a material that the
-        /// host registered under the path, or null.
+        /// A prefab or a material that the host registered under the path, a TextAsset from the
+        /// Resources folder beside the game, or null.
         /// </summary>
         public static Object Load(string path) { return Load(path, null); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
-            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
-            if (file != null && (systemTypeInstance == null || systemTypeInstance == typeof(TextAsset))) {
-                return new TextAsset { name = Path.GetFileName(path), text = System.IO.File.ReadAllText(file) };
-            }
             if (Engine.prefabs.TryGetValue(path, out Func<GameObject> build) && (systemTypeInstance == null || systemTypeInstance == typeof(GameObject))) {
                 return new GameObject(Path.GetFileName(path), build);
             }
             if (Engine.materials.TryGetValue(path, out Material m) && (systemTypeInstance == null || systemTypeInstance == typeof(Material))) {
                 return m;
+            }
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
+            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            if (file != null && (systemTypeInstance == null || systemTypeInstance == typeof(TextAsset))) {
+                return new TextAsset { name = Path.GetFileName(path), text = System.IO.File.ReadAllText(file) };
             }
             return null;
         }
