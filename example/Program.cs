@@ -11,11 +11,16 @@ using UnityEngine.UI;
 
 public static class Program {
 	public static void Main () {
+		Start ();
+		string line;
+		while ((line = Console.In.ReadLine ()) != null) Command (line, Console.Out);
+	}
+
+	/// <summary>Registers the scenes and runs the frame that loads the loading scene.</summary>
+	public static void Start () {
 		Scenes.Register ();
 		SceneManager.LoadScene (0);
 		Engine.Frame ();
-		string line;
-		while ((line = Console.In.ReadLine ()) != null) Command (line, Console.Out);
 	}
 
 	/// <summary>

@@ -21,8 +21,6 @@ public class MenuTests
         Play.Find<menuNavigations>().UpdateMoney();
     }
 
-    static bool Shown(string path) => GameObject.Find(path) != null;
-
     static void AssertAll(string screen, params string[] texts)
     {
         foreach (string t in texts) Assert.Contains(t, screen);
@@ -61,7 +59,7 @@ public class MenuTests
         Assert.Contains("Score: Score: 0m", Play.Do("click buttonConfig", "show"));
         string screen = Play.Do("click Language", "show");
         Assert.Contains("PreGameCanvas/Score: Очки: 0m", screen);
-        Assert.True(Shown("Language/RU"));
+        Assert.True(Play.Shown("Language/RU"));
         Assert.Contains("PanelCarBuy/Button/Text: Купить", Play.Do("click carNext", "show"));
         screen = Play.Do("click carPrev", "click buttonShopEngine", "show");
         AssertAll(screen, "upgrade0/title: Шины", "upgrade1/title: Двигатель", "upgrade2/title: Тормоза", "upgrade0/TextLevel: Уровень 1/16");
@@ -77,7 +75,7 @@ public class MenuTests
         Assert.Contains("PreGameCanvas/Score: Очки: 0m", Play.Do("wait 1", "show"));
         screen = Play.Do("click buttonConfig", "click Language", "show");
         Assert.Contains("PreGameCanvas/Score: Score: 0m", screen);
-        Assert.True(Shown("Language/EN"));
+        Assert.True(Play.Shown("Language/EN"));
     }
 
     [Fact]
@@ -101,9 +99,9 @@ public class MenuTests
         Assert.Contains("PromptText", Play.Do("click buttonConfig", "click Reset", "show"));
         Assert.DoesNotContain("PromptText", Play.Do("key Escape", "show"));
         Assert.Contains("PanelUpgrades", Play.Do("click buttonShopEngine", "show"));
-        Assert.False(Shown("Play"));
+        Assert.False(Play.Shown("Play"));
         Assert.DoesNotContain("PanelUpgrades", Play.Do("key Escape", "show"));
-        Assert.True(Shown("Play"));
+        Assert.True(Play.Shown("Play"));
     }
 
     [Fact]
@@ -112,21 +110,21 @@ public class MenuTests
         Menu();
         AudioSource music = GameObject.Find("MenuMusic").GetComponent<AudioSource>();
         Play.Do("click buttonConfig");
-        Assert.True(Shown("Music/on") && Shown("Sounds/on") && music.isPlaying);
+        Assert.True(Play.Shown("Music/on") && Play.Shown("Sounds/on") && music.isPlaying);
 
         Play.Do("click Music", "click Sounds");
         Assert.True(UserPrefs.isMusicMuted(0));
         Assert.True(UserPrefs.isMusicMuted(1));
-        Assert.True(Shown("Music/off") && !Shown("Music/on") && Shown("Sounds/off") && !Shown("Sounds/on"));
+        Assert.True(Play.Shown("Music/off") && !Play.Shown("Music/on") && Play.Shown("Sounds/off") && !Play.Shown("Sounds/on"));
         Assert.False(music.isPlaying);
 
         Play.Do("click Music");
         Assert.False(UserPrefs.isMusicMuted(0));
-        Assert.True(Shown("Music/on") && !Shown("Music/off") && music.isPlaying);
+        Assert.True(Play.Shown("Music/on") && !Play.Shown("Music/off") && music.isPlaying);
 
         Play.Restart();
         Play.Do("wait 1", "click buttonConfig");
-        Assert.True(Shown("Music/on") && Shown("Sounds/off") && !Shown("Sounds/on"));
+        Assert.True(Play.Shown("Music/on") && Play.Shown("Sounds/off") && !Play.Shown("Sounds/on"));
     }
 
     [Fact]
@@ -136,10 +134,10 @@ public class MenuTests
         Assert.Contains("PanelCarBuy/Money: 110000", Play.Do("click carPrev", "show"));
         Assert.Equal(3, UserPrefs.Car);
         Assert.DoesNotContain("PanelCarBuy", Play.Do("click carNext", "show"));
-        Assert.True(Shown("Play"));
+        Assert.True(Play.Shown("Play"));
         Assert.Contains("PanelCarBuy/Money: 50000", Play.Do("click carNext", "show"));
         Assert.Equal(1, UserPrefs.Car);
-        Assert.False(Shown("Play"));
+        Assert.False(Play.Shown("Play"));
 
         Assert.False(GameObject.Find("PanelCarBuy/Button").GetComponent<Button>().interactable);
         string screen = Play.Do("click PanelCarBuy/Button", "show");
@@ -256,12 +254,12 @@ public class MenuTests
         Assert.DoesNotContain("PanelControls", screen);
         Assert.Equal(2, UserPrefs.CarAxisControl);
         Assert.Equal(2, UserPrefs.CarGasButton);
-        Assert.True(Shown("ControlButtons/left") && Shown("ControlButtons/right"));
-        Assert.False(Shown("HUD/gas"));
+        Assert.True(Play.Shown("ControlButtons/left") && Play.Shown("ControlButtons/right"));
+        Assert.False(Play.Shown("HUD/gas"));
         Assert.DoesNotContain("HUD/Distance: 0 m", screen); // the gas works by itself
 
         screen = Play.Do("click Pause", "click Menu", "wait 0.1", "click Play", "wait 0.1", "show");
         Assert.DoesNotContain("PanelControls", screen);
-        Assert.True(Shown("ControlButtons/left") && !Shown("HUD/gas"));
+        Assert.True(Play.Shown("ControlButtons/left") && !Play.Shown("HUD/gas"));
     }
 }

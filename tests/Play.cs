@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,7 +12,6 @@ static class Play
     public static void Fresh()
     {
         CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
-        Engine.Reset();
         PlayerPrefs.DeleteAll();
         Restart();
     }
@@ -23,9 +21,7 @@ static class Play
     {
         Engine.Reset();
         Random.InitState(7);
-        Scenes.Register();
-        SceneManager.LoadScene(0);
-        Engine.Frame();
+        Program.Start();
     }
 
     public static string Do(params string[] commands)
@@ -36,4 +32,7 @@ static class Play
     }
 
     public static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+    // An active object at that name or path.
+    public static bool Shown(string path) { return GameObject.Find(path) != null; }
 }

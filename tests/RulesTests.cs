@@ -12,7 +12,6 @@ public class RulesTests
     [Fact]
     public void UserPrefsKeepsEncryptedIntsAndReadsTamperedOnesAsZero()
     {
-        Engine.Reset();
         PlayerPrefs.DeleteAll();
         UserPrefs up = NewPrefs();
         up.Money = up.Money + 1234;
@@ -29,7 +28,6 @@ public class RulesTests
     [Fact]
     public void UserPrefsKeepsOneInstalledItemPerCarAndCategory()
     {
-        Engine.Reset();
         PlayerPrefs.DeleteAll();
         UserPrefs up = NewPrefs();
         up.itemSet(2, 2, 4);
@@ -47,7 +45,6 @@ public class RulesTests
     [Fact]
     public void CarOwnershipIsKeptByCarIdNotListPosition()
     {
-        Engine.Reset();
         PlayerPrefs.DeleteAll();
         UserPrefs up = NewPrefs();
         Assert.Equal(1, up.CarBoughtGet(0));

@@ -59,8 +59,6 @@ public class RunTests
         Engine.Frame();
     }
 
-    static bool Shown(string name) { return GameObject.Find(name) != null; }
-
     [Fact]
     public void GasRaisesSpeedAndDistanceBrakeSlowsButtonsSteer()
     {
@@ -128,9 +126,9 @@ public class RunTests
         Body.velocity = Vector3.forward * top / 3.6f;
         Assert.True(Num(Play.Do("down gas", "wait 1", "show"), "Speed") > top + 3);
         Play.Do("wait 8.5");
-        Assert.True(Shown("PanelPrize"));
+        Assert.True(Play.Shown("PanelPrize"));
         Play.Do("wait 1");
-        Assert.False(Shown("PanelPrize"));
+        Assert.False(Play.Shown("PanelPrize"));
         Body.velocity = Vector3.forward * top / 3.6f;
         Assert.True(Num(Play.Do("wait 1", "show"), "Speed") <= top);
         Body.velocity = Vector3.zero;
@@ -143,15 +141,15 @@ public class RunTests
         Assert.Equal(2, gui.Multiplier);
         Play.Do("wait 1");
         Assert.Equal(1, gui.Multiplier);
-        Assert.False(Shown("PanelPrize"));
+        Assert.False(Play.Shown("PanelPrize"));
         // ignore traffic for 30 s
         collision hit = Car.GetComponent<collision>();
         Prize(2);
         Assert.Equal("shield", icon.sprite.name);
         Play.Do("wait 29.5");
-        Assert.True(hit.colIgnore && Shown("PanelPrize"));
+        Assert.True(hit.colIgnore && Play.Shown("PanelPrize"));
         Play.Do("wait 1");
-        Assert.False(hit.colIgnore || Shown("PanelPrize"));
+        Assert.False(hit.colIgnore || Play.Shown("PanelPrize"));
     }
 
     [Fact]
@@ -226,7 +224,7 @@ public class RunTests
         Assert.Contains("CalcTraffic: Cars overtaken  0\nGameCanvas/PanelPause/CalcTraffic/coins: 0\n", screen);
         Assert.Contains("CalcBonus: Bonus: \nGameCanvas/PanelPause/CalcBonus/coins: 0\n", screen);
         Assert.Contains("CalcTotal: Total: \nGameCanvas/PanelPause/CalcTotal/coins: 50\n", screen);
-        Assert.False(Shown("multiply"));  // under 100 coins
+        Assert.False(Play.Shown("multiply"));  // under 100 coins
         Play.Do("click Continue", "wait 0.1");
         UserPrefs up = Play.Find<UserPrefs>();
         Assert.Equal(points, up.Score);
@@ -241,9 +239,9 @@ public class RunTests
         Play.Find<GameGui>().Multiplier = 2;
         Km();
         Cone();
-        Assert.True(Shown("multiply"));
+        Assert.True(Play.Shown("multiply"));
         Assert.Contains("CalcTotal/coins: 100 x 2 = 200\n", Play.Do("click multiply", "wait 0.02", "show"));
-        Assert.False(Shown("multiply"));
+        Assert.False(Play.Shown("multiply"));
         Play.Do("click Continue", "wait 0.1");
         Assert.Equal(200, Play.Find<UserPrefs>().Money);
     }
