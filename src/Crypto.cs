@@ -12,9 +12,7 @@ public static class Crypto {
 	private const int TagSize = 16;
 
 	private static byte[] Key (string sharedSecret) {
-		using (SHA256 sha = SHA256.Create ()) {
-			return sha.ComputeHash (Encoding.UTF8.GetBytes (sharedSecret ?? string.Empty));
-		}
+		return SHA256.HashData (Encoding.UTF8.GetBytes (sharedSecret ?? string.Empty));
 	}
 
 	public static string EncryptStringAES (string plainText, string sharedSecret) {
