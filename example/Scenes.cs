@@ -44,7 +44,14 @@ public static class Scenes {
 		});
 		Engine.RegisterPrefab ("trafficQ", TrafficCar);
 		for (int i = 0; i < 4; i++) Engine.RegisterPrefab ("carPrefabs/car" + i, CarModel);
-		for (int i = 0; i < 7; i++) Engine.RegisterPrefab ("carPrefabs/wheels/wheel" + i, () => Rend (Obj ("wheel")));
+		for (int i = 0; i < 7; i++) {
+			string model = "wheel" + i;
+			Engine.RegisterPrefab ("carPrefabs/wheels/" + model, () => {
+				GameObject g = Rend (Obj ("wheel"));
+				g.AddComponent<MeshFilter> ().mesh = new Mesh { name = model };
+				return g;
+			});
+		}
 		Engine.RegisterPrefab ("carPrefabs/wheels/brake_pads", () => {
 			GameObject g = Obj ("brake_pads");
 			Rend (Obj ("_pad", g));

@@ -185,7 +185,6 @@ public class ShopPan3d : MonoBehaviour {
 			up.itemSet (up._carId (-1), categoryId, selected);
 			FindObjectOfType<AudioFx> ().PlaySound (0);
 			FindObjectOfType<menuNavigations> ().UpdateMoney ();
-			Refresh ();
 		} 
 	}
 

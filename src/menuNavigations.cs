@@ -188,7 +188,7 @@ public class menuNavigations : MonoBehaviour {
       for (int c = 0; c < panels.Length; c++) {// поочерёдно показываем панели и прячем все прежние
         if (c == id) {
           panels[c].SetActive(true);
-          if (id == 2) panels[c].GetComponent<ShopPan3d>().Refresh();
+          if (id == 2) panels[c].GetComponent<ShopPan3d>().toDefault();
           else if (id >= 1) panels[c].GetComponent<ShopPan>().Refresh(false);
         }
         else if (panels[c].activeSelf) {// выбор/не выбор

@@ -198,8 +198,24 @@ public class MenuTests
         screen = Play.Do("click wheelSelect1", "show");
         AssertAll(screen, "wheelSelect1/Text: Installed", "wheelSelect0/Text: Install", "PreGameCanvas/Money: 2900");
 
+        Play.Do("click wheelNext"); // one model under each button, its own wheel
+        Assert.Equal(new[] { "wheel4", "wheel5", "wheel6" }, new[] { Previews(0), Previews(1), Previews(2) });
+
         Play.Restart();
         AssertAll(Play.Do("wait 1", "click buttonShopParts", "show"), "wheelSelect1/Text: Installed", "wheelSelect0/Text: Install");
+        GiveMoney(55000); // another car opens the shop on its own wheel
+        screen = Play.Do("click buttonShopParts", "click carNext", "click PanelCarBuy/Button", "click buttonShopParts", "show");
+        AssertAll(screen, "wheelSelect0/Text: Installed", "wheelSelect1/Text: Select", "PreGameCanvas/Money: 7900");
+    }
+
+    // The wheel models that the wheel shop's button i shows.
+    static string Previews(int i)
+    {
+        string models = "";
+        Transform button = GameObject.Find("wheelItem" + i).transform;
+        for (int c = 0; c < button.childCount; c++)
+            if (button.GetChild(c).name == "3dItem") models += button.GetChild(c).GetComponent<MeshFilter>().mesh.name;
+        return models;
     }
 
     [Fact]
