@@ -112,9 +112,10 @@ public class carMovement : MonoBehaviour
 		}
 		// if forward pressed AND current velocity plus
 		// || forward pressed AND current velocity minus
-		float crv = GetComponent<Rigidbody>().velocity.magnitude;
-		// velocity.magnitude is never negative, so this is true only when braking above 1 m/s.
-		if((curGasAxis > 0 && crv < -1f) || (curGasAxis < 0 && -crv > 1))
+		float crv = Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward);
+		// crv is the signed speed along the car's forward direction, so this is true when gas meets
+		// rolling back or braking meets going forward, above 1 m/s.
+		if((curGasAxis > 0 && crv < -1f) || (curGasAxis < 0 && crv > 1))
 		{
 			brake = 150f + brakeBoost;
 		}else

@@ -181,6 +181,7 @@ public class endlessObjects : MonoBehaviour
     {
         // Define our gift effect text prize component
         PanelPrizeImage = GameObject.Find(PanelPrize.name + "/Image");
+        PanelPrize.SetActive(false);
 
         if (fx2 == null) {
             fx2 = GetComponent<AudioSource>();

@@ -76,6 +76,31 @@ public class RunTests
         Assert.True(left < -0.1f && Car.position.x > left + 0.1f, left + " " + Car.position.x);
     }
 
+    // The metres that the brake button takes to stop the car from 15 m/s.
+    static float Stopping()
+    {
+        NoTraffic();
+        float z = Car.position.z;
+        Body.velocity = Vector3.forward * 15f;
+        Play.Do("down brake");
+        for (int f = 0; f < 1000 && Body.velocity.z > 0f; f++) Engine.Frame();
+        Play.Do("up brake");
+        return Car.position.z - z;
+    }
+
+    [Fact]
+    public void AHigherBrakesLevelStopsTheCarSooner()
+    {
+        StartRun();
+        float level1 = Stopping();
+        Play.Do("click Pause", "click Menu", "wait 0.1");
+        Play.Find<UserPrefs>().Money = 1700;
+        Play.Do("click buttonShopEngine", "click upgrade2", "click buttonShopEngine", "click Play", "wait 0.1");
+        Assert.Equal(0, Play.Find<UserPrefs>().Money);
+        float level2 = Stopping();
+        Assert.True(level2 < level1 - 3f, level1 + " " + level2);
+    }
+
     [Fact]
     public void LeavingTheRoadEndsTheRun()
     {
