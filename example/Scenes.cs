@@ -329,7 +329,7 @@ public static class Scenes {
 		GameObject world = Obj ("World");
 		endlessObjects endless = world.AddComponent<endlessObjects> ();
 		endless.car = car.transform;
-		endless.fx2 = world.AddComponent<AudioSource> ();
+		endless.fx2 = fxObj.GetComponent<AudioSource> ();
 		endless.GiftFxClips = new[] { new AudioClip ("boost", 1f), new AudioClip ("coins", 1f), new AudioClip ("shield", 1f) };
 		endless.PrizeSprites = new[] { Spr ("boost"), Spr ("coins"), Spr ("shield") };
 		trafficArr traffic = Obj ("Traffic", world).AddComponent<trafficArr> ();

@@ -2,22 +2,25 @@ using UnityEngine;
 
 /// <summary>
 /// Sound effects: 0 purchase, 1 cone, 2 crash. Silent while the sounds setting
-/// (UserPrefs.isMusicMuted(1)) is off or while the game is paused.
+/// (UserPrefs.isMusicMuted(1)) is off; a pause does not cut a sound that plays.
 /// </summary>
 public class AudioFx : MonoBehaviour {
 
 	public AudioClip[] clips;
 
 	private AudioSource source;
-	private bool pauseMuted;
 
 	void Awake () {
 		source = GetComponent<AudioSource> ();
 	}
 
+	void Start () {
+		TempMute (false);
+	}
+
 	public void PlaySound (int id) {
 		// the setting may have changed since the last call, so read it each time
-		source.mute = pauseMuted || UserPrefs.isMusicMuted (1);
+		TempMute (false);
 		if (source.mute) {
 			return;
 		}
@@ -25,9 +28,9 @@ public class AudioFx : MonoBehaviour {
 		source.Play ();
 	}
 
-	// Mutes while paused; unmuting gives the saved setting back.
+	// Pausing or resuming leaves the source playing; it only takes the saved setting again,
+	// which the pause's settings may have changed.
 	public void TempMute (bool mute) {
-		pauseMuted = mute;
-		source.mute = mute || UserPrefs.isMusicMuted (1);
+		source.mute = UserPrefs.isMusicMuted (1);
 	}
 }

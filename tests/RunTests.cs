@@ -15,6 +15,13 @@ public class RunTests
     // The road without traffic, where traffic would only get in the way.
     static void NoTraffic() { Play.Find<trafficArr>().gameObject.SetActive(false); }
 
+    // The clip that the effects' source plays, and whether it is muted.
+    static string Sound()
+    {
+        AudioSource fx = Play.Find<AudioFx>().GetComponent<AudioSource>();
+        return fx.isPlaying ? fx.clip.name + (fx.mute ? " (muted)" : "") : "nothing";
+    }
+
     // A number that the screen shows after "NAME: "
     static int Num(string screen, string name) { return int.Parse(Regex.Match(screen, name + @": (\d+)").Groups[1].Value); }
 
@@ -148,6 +155,7 @@ public class RunTests
         Prize(0);
         Image icon = GameObject.Find("PanelPrize/Image/icon").GetComponent<Image>();
         Assert.Equal("boost", icon.sprite.name);
+        Assert.Equal("boost", Sound());
         Body.velocity = Vector3.forward * top / 3.6f;
         Assert.True(Num(Play.Do("down gas", "wait 1", "show"), "Speed") > top + 3);
         Play.Do("wait 8.5");
@@ -158,10 +166,12 @@ public class RunTests
         Assert.True(Num(Play.Do("wait 1", "show"), "Speed") <= top);
         Body.velocity = Vector3.zero;
         Play.Do("up gas");
-        // coins x2 for 20 s
+        // coins x2 for 20 s, taken with the sounds turned off in the pause
+        Play.Do("click Pause", "click Settings", "click rowSounds", "click Back", "click Continue");
         GameGui gui = Play.Find<GameGui>();
         Prize(1);
         Assert.Equal("coins", icon.sprite.name);
+        Assert.Equal("boost (muted)", Sound());
         Play.Do("wait 19.5");
         Assert.Equal(2, gui.Multiplier);
         Play.Do("wait 1");
@@ -198,6 +208,7 @@ public class RunTests
         string screen = Play.Do("wait 1.5", "show");
         Assert.Matches(@"TextPause: GAME OVER\nGameCanvas/PanelPause/PanelAchieve/TextPoints: Score: [1-9]\d* m\n", screen);
         Assert.DoesNotContain("NEW SCORE SET", screen);
+        Assert.Equal("crash", Sound());
         Assert.Contains("CalcTraffic: Cars overtaken  0\n", screen);
         Assert.Contains("CalcTotal: Total: \nGameCanvas/PanelPause/CalcTotal/coins: 0\n", screen);
         Assert.Equal(0f, Time.timeScale);
@@ -207,6 +218,7 @@ public class RunTests
         NoTraffic();
         Cone();
         Assert.Contains("TextPause: GAME OVER", Play.Do("show"));
+        Assert.Equal("cone", Sound());
         Assert.Equal(0f, Time.timeScale);
     }
 
