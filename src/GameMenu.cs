@@ -273,6 +273,7 @@ public class GameMenu : MonoBehaviour
 
             onPause = false;
             TimeScale(1);
+            guiScript.Start();
         }
     }
 

@@ -244,6 +244,11 @@ public class RunTests
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("HUD/Speed", Play.Do("click Continue", "show"));
         Assert.Equal(1f, Time.timeScale);
+        // the steering and gas chosen in the pause are in force: tilt steers, the gas works by itself
+        NoTraffic();
+        Assert.False(Play.Shown("ControlButtons/left") || Play.Shown("HUD/gas"));
+        Play.Do("tilt 0.5", "wait 2");
+        Assert.True(Body.velocity.z > 1f && Car.position.x > 0.1f, Body.velocity + " " + Car.position);
     }
 
     [Fact]
