@@ -294,9 +294,15 @@ public class GameMenu : MonoBehaviour
     {
         keeper.adcolonyManager.PerformAdColonyAction(Constants.AdColonyPlay);
 
-        // The handler is added after the ad starts. It is removed only on a successful reward, so
-        // a failed attempt leaves it attached.
+        // The handler is added after the ad starts. A failed attempt leaves it attached, so it is
+        // removed first to stay attached once, and again when this menu is destroyed.
+        AdColony.Ads.OnRewardGranted -= RewardFromAd;
         AdColony.Ads.OnRewardGranted += RewardFromAd;
+    }
+
+    private void OnDestroy()
+    {
+        AdColony.Ads.OnRewardGranted -= RewardFromAd;
     }
 
     public void RewardFromAd(string zoneId, bool success, string name, int amount)

@@ -1,5 +1,6 @@
 // Stand-in for the ad service (not the real ad SDK): only what the game calls. An ad is always
-// available; playing one shows nothing and grants its reward (success, amount 1) a frame later.
+// available; playing one shows nothing and grants its reward (success, amount 1) a frame later,
+// or ends without one (no success, amount 0) while a test has set RewardFails.
 using System;
 using System.Collections;
 
@@ -26,6 +27,8 @@ public static class Constants
 // The manager that Keeper adds to itself.
 public class AdColonyManager : UnityEngine.MonoBehaviour
 {
+    public bool RewardFails;
+
     public bool IsAdAvailable
     {
         get { return true; }
@@ -40,6 +43,6 @@ public class AdColonyManager : UnityEngine.MonoBehaviour
     private IEnumerator GrantLater()
     {
         yield return null;
-        AdColony.Ads.Grant("zone", true, "reward", 1);
+        AdColony.Ads.Grant("zone", !RewardFails, "reward", RewardFails ? 0 : 1);
     }
 }

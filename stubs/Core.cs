@@ -537,7 +537,11 @@ namespace UnityEngine
             } else if (o is Component c && !(o is Transform)) {
                 c.OnRemoved();
                 c.gameObject.components.Remove(c);
-                if (c is MonoBehaviour mb) behaviours.Remove(mb);
+                if (c is MonoBehaviour mb) {
+                    behaviours.Remove(mb);
+                    // As in the engine, only a behaviour that has awoken is told.
+                    if (mb.awoken) Invoke(mb, "OnDestroy");
+                }
             }
             o.destroyed = true;
         }

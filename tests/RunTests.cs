@@ -276,16 +276,27 @@ public class RunTests
     [Fact]
     public void TheRewardedAdDoublesTheTotalAndTheMoney()
     {
+        // a run ended by a cone with 100 coins
+        void ToGameOver() { NoTraffic(); Play.Find<GameGui>().Multiplier = 2; Km(); Cone(); }
         StartRun();
-        NoTraffic();
-        Play.Find<GameGui>().Multiplier = 2;
-        Km();
-        Cone();
+        ToGameOver();
         Assert.True(Play.Shown("multiply"));
         Assert.Contains("CalcTotal/coins: 100 x 2 = 200\n", Play.Do("click multiply", "wait 0.02", "show"));
         Assert.False(Play.Shown("multiply"));
         Play.Do("click Continue", "wait 0.1");
         Assert.Equal(200, Play.Find<UserPrefs>().Money);
+        // an ad that ends without a reward pays nothing, and a later rewarded one doubles once, in this run or the next
+        AdColonyManager ads = Play.Find<AdColonyManager>();
+        ads.RewardFails = true;
+        ToGameOver();
+        Assert.Contains("CalcTotal/coins: 100\n", Play.Do("click multiply", "wait 0.02", "show"));
+        Play.Do("click Continue", "wait 0.1");
+        ToGameOver();
+        Play.Do("click multiply", "wait 0.02");
+        ads.RewardFails = false;
+        Assert.Contains("CalcTotal/coins: 100 x 2 = 200\n", Play.Do("click multiply", "wait 0.02", "show"));
+        Play.Do("click Continue", "wait 0.1");
+        Assert.Equal(500, Play.Find<UserPrefs>().Money);
     }
 
     [Fact]
