@@ -356,10 +356,10 @@ public class endlessObjects : MonoBehaviour
         float pX = roadLines.getLineB(-1);
         roadBlocks.posZ = car.position.z + Random.Range(400, 1500);
         if (car.position.z < 4000) {
-            roadBlocks.posZ = Random.Range(1000, 4000);
+            roadBlocks.posZ = car.position.z + Random.Range(1000, 4000);
         }
         else if (car.position.z < 10000) {
-            roadBlocks.posZ = Random.Range(500, 2500);
+            roadBlocks.posZ = car.position.z + Random.Range(500, 2500);
         }
         // We need it to build row of conuses
         for (int i = 0; i < roadBlocks.conuses.Length; i++) {

@@ -216,6 +216,9 @@ public class RunTests
         Play.Do("click Continue", "wait 0.1");
         Assert.Equal(1f, Time.timeScale);
         NoTraffic();
+        // past 4000 m the road still sets its next row of cones ahead of the car
+        for (int k = 0; k < 5; k++) Km();
+        Assert.True(Play.Find<endlessObjects>().transform.Find("cone_0").position.z > Car.position.z);
         Cone();
         Assert.Contains("TextPause: GAME OVER", Play.Do("show"));
         Assert.Equal("cone", Sound());
