@@ -64,6 +64,7 @@ public class trafficBot : MonoBehaviour {
     if (car.position.z > transform.position.z) {
       isLeaded = 0;
     }
+    else isLeaded = -1;
     isFrozen = false;
   }
   float powerdyn, steer;

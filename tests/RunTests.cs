@@ -143,6 +143,10 @@ public class RunTests
         Assert.Contains("CalcTraffic: Cars overtaken  2\nGameCanvas/PanelPause/CalcTraffic/coins: 8\n", screen);
         Assert.Contains("CalcBonus/coins: 4\n", screen);
         Assert.Contains("CalcTotal/coins: 62\n", screen);
+        // a car passed before pays again when the pool brings it back ahead
+        Play.Do("click Continue");
+        Pass(arr.traffic[0]);
+        Assert.Contains("HUD/Coins: 70\n", Play.Do("show"));
     }
 
     [Fact]
