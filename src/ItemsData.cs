@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class ItemsData : MonoBehaviour {
 
     public class ListElements {
-        public int id;
+        public int id = -1;
         public string path = null;
         public int price;
     }

@@ -246,8 +246,8 @@ public class ShopPan : MonoBehaviour {
         if (id > 0) {
 			Start();
             // Turns the global index back into a button index, so PressButton rebuilds the same
-            // choosed value.
-            PressButton(loaded - (page * 4));
+            // choosed value. With nothing equipped (-1) there is no item to go back to.
+            if (loaded >= 0) PressButton(loaded - (page * 4));
 
         } else Refresh(false);
     }
@@ -261,6 +261,9 @@ public class ShopPan : MonoBehaviour {
 				int state = up.itemGet(up._carId(),id, choosed);
 				// States 2 and 3 count as owned, so the item is equipped without charging again.
 				if (state == 2 || state == 3) {
+                    loaded = choosed;
+                    up.itemSet(up._carId(), id, choosed);
+                    Refresh(false);
                     return;
                 }
 			}
