@@ -133,9 +133,11 @@ public class ShopPan3d : MonoBehaviour {
 	}
 
 	private void load3dUI (int buttonId) {
-		// Removes the previous preview under this button by its hierarchy path before adding the
-		// new one.
-		Destroy (GameObject.Find (this.name + "/" + buttons [buttonId].name + "/3dItem"));
+		// Removes the previous preview under this button by its hierarchy path, with the material
+		// copies made for it below, before adding the new one.
+		GameObject oldItem = GameObject.Find (this.name + "/" + buttons [buttonId].name + "/3dItem");
+		if (oldItem != null) foreach (Renderer oldRend in oldItem.GetComponentsInChildren<Renderer> ()) foreach (Material m in oldRend.materials) Destroy (m);
+		Destroy (oldItem);
 		GameObject tmpObj = Instantiate (Resources.Load (ItemsData.Get(categoryId, _globalValue(buttonId)).path, typeof(GameObject))) as GameObject;
 		tmpObj.transform.parent = buttons [buttonId].transform;
 		tmpObj.AddComponent<RectTransform> ();

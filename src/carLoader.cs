@@ -243,6 +243,7 @@ public class carLoader : MonoBehaviour
 				{mats[i].SetColor("_bodyColor", newc.color);}
 			}
 		}
+		Destroy(newc);
 	}
 
 	public void ChangeBrakeMat(bool toBrakes)

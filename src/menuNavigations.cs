@@ -131,10 +131,12 @@ public class menuNavigations : MonoBehaviour {
     SceneManager.LoadScene(1);
   }
   public void UpdateButtonColor() {
-    // up.CarColor indexes ItemsData.list[1]; the material is loaded only to read its colour.
+    // up.CarColor indexes ItemsData.list[1]; the material is copied only to read its colour, and
+    // the copy is destroyed right away.
     Material mat2 = Instantiate(Resources.Load(ItemsData.list[1][up.CarColor].path, typeof(Material))) as Material;
     buttonShopColor.GetComponent<GUISwitch>().object1.GetComponent<UnityEngine.UI.Image>().color = mat2.color;
     buttonShopColor.GetComponent<GUISwitch>().object2.GetComponent<UnityEngine.UI.Image>().color = mat2.color;
+    Destroy(mat2);
   }
   public void UpdateCar () {
     Score.text = keeper.GWord("score") + up.Score + "m";

@@ -103,8 +103,9 @@ public class trafficArr : MonoBehaviour {
 	bEd.transform.parent = traffic.transform;
 	
 	MeshRenderer[] mrs = bEd.GetComponentsInChildren<MeshRenderer>();
-	// Picks one of Color0–Color7. Only materials named "color (Instance)" are tinted; Unity
-	// appends " (Instance)" to copies returned by .materials.
+	// Picks one of Color0–Color7, whose copy is destroyed once its colour is read. Only materials
+	// named "color (Instance)" are tinted; Unity appends " (Instance)" to copies returned by
+	// .materials.
 	Material mat = Instantiate(Resources.Load("carPrefabs/Colors/Color" + Random.Range(0, 8), typeof(Material))) as Material;
 	for (int c = 0; c < mrs.Length; c++) {
 	  Material[] mts = mrs[c].materials;
@@ -112,6 +113,7 @@ public class trafficArr : MonoBehaviour {
 	    if (mts[d].name == "color (Instance)") mts[d].SetColor("_bodyColor", mat.color);
 	  }
 	}
+	Destroy(mat);
 	
 	traffic.transform.parent = transform;
     // z must be set before Line, because the Line setter moves the transform using z.
@@ -122,6 +124,8 @@ public class trafficArr : MonoBehaviour {
   GameObject PlaceIn (int line, GameObject traf, bool flag) {
     // The name is kept because isTrafficNear recognises the car itself by name.
     string oldName = traf.name;
+    // The renderers' own material copies, tinted in Place, go with the car.
+    foreach (MeshRenderer mr in traf.GetComponentsInChildren<MeshRenderer>()) foreach (Material m in mr.materials) Destroy(m);
     Destroy(traf);
     int rz = flag ? Random.Range(120, 220) : -100;
         traf = Place(line, car.position.z + rz);
