@@ -238,8 +238,8 @@ public class ShopPan3d : MonoBehaviour {
 	
 	private bool _isChoosed (int buttonId)
 	{
-		// Item 0 counts as installed when no item is saved as installed.
-		if (_globalValue (buttonId) == 0 && up.elGetbyVal (up._carId (-1), categoryId, 3) == string.Empty) {
+		// A free item 0 counts as installed when no item is saved as installed, as in _getChoosed.
+		if (_globalValue (buttonId) == 0 && ItemsData.list [categoryId][0].price <= 0 && up.elGetbyVal (up._carId (-1), categoryId, 3) == string.Empty) {
 			return true;
 		}
 		return ((up.itemGet(up._carId(-1), categoryId, _globalValue (buttonId)) == 3) ? true : false);

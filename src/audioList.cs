@@ -11,7 +11,8 @@ public class audioList : MonoBehaviour
     private float currentAudioClipLength;
     private int iterator;
 
-    private bool playlistEnded;
+    // Update stays idle until PlayFromIndex starts the playlist.
+    private bool playlistEnded = true;
 
     public int sourceIndex;
 
@@ -67,8 +68,6 @@ public class audioList : MonoBehaviour
         if (audioClips.Length > 0 && playlistEnded == false)
         {
             // Clip end comes from summed frame time, not from the source state.
-            // currentAudioClipLength starts at 0, so the first frame with clips already counts as
-            // an end.
             timer += Time.deltaTime;
             if (timer > currentAudioClipLength)
             {
