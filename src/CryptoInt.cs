@@ -6,10 +6,10 @@ public class CryptoInt {
 
     private int multiply;       // rnd
     private int plus;           // rnd
-    private int v;               // X = v*multiply + plus
+    private int encoded;        // Value*multiply + plus
 
     public CryptoInt(int value = 0) {
-        EVR = value;
+        Value = value;
     }
 
     public void Randomize() {
@@ -17,16 +17,16 @@ public class CryptoInt {
         plus = UnityEngine.Random.Range(-500000, 500000);
     }
 
-    public int EVR {
+    public int Value {
         get {
-            int o = (v - plus) / multiply;
-            return (o < -1) ? 0 : o;
+            int decoded = (encoded - plus) / multiply;
+            return (decoded < -1) ? 0 : decoded;
         }
         set {
             // Each write draws new factors: value 7, multiply 3, plus 100 stores 121, and reading
             // gives (121-100)/3 = 7.
             Randomize();
-            v = value * multiply + plus;
+            encoded = value * multiply + plus;
         }
     }
 }

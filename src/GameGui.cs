@@ -44,10 +44,10 @@ public class GameGui : MonoBehaviour
 			++amount;
 		}
 		int allmoney = amount * Multiplier;
-		moneyC.EVR += allmoney;
-		trafficMoney.EVR += amount; // *for statisics
+		moneyC.Value += allmoney;
+		trafficMoney.Value += amount; // *for statisics
 		// update gui
-		moneyText.text = moneyC.EVR.ToString();
+		moneyText.text = moneyC.Value.ToString();
 		moneyAddUpdate(1, allmoney);
 	}
 	private void LevelProgress(int add)
@@ -55,8 +55,8 @@ public class GameGui : MonoBehaviour
 		levelProgress += add;
 		// One step per full kilometer, worth 50 times the multiplier.
 		int allmoney = add * 50 * Multiplier;
-		moneyC.EVR += allmoney; // per kilometer you can get 50 for success flight level
-		moneyText.text = moneyC.EVR.ToString();
+		moneyC.Value += allmoney; // per kilometer you can get 50 for success flight level
+		moneyText.text = moneyC.Value.ToString();
 		moneyAddUpdate(0, allmoney);
 	}
 
@@ -87,7 +87,7 @@ public class GameGui : MonoBehaviour
 	}
 	public int getMoney()
 	{
-		return moneyC.EVR;
+		return moneyC.Value;
 	}
 	public int getProgress()
 	{
@@ -99,17 +99,17 @@ public class GameGui : MonoBehaviour
 	}
 	public int getTrafficMoney()
 	{
-		return trafficMoney.EVR;
+		return trafficMoney.Value;
 	}
 	public void multiplyMoney()
 	{
-		moneyC.EVR = moneyC.EVR*2;
-		moneyText.text = moneyC.EVR.ToString();
+		moneyC.Value = moneyC.Value*2;
+		moneyText.text = moneyC.Value.ToString();
 	}
 	public int Multiplier
 	{
-		get{return multiplier.EVR;}
-		set{multiplier.EVR = value;}
+		get{return multiplier.Value;}
+		set{multiplier.Value = value;}
 	}
 	
 	public void UpdateAxisButtons()

@@ -71,7 +71,7 @@ public class GameMenu : MonoBehaviour
             PanelSwitchActive(2);
         }
 
-        LocalizeStatic_0();
+        LocalizeStatic();
     }
 
     /// <summary>
@@ -91,7 +91,7 @@ public class GameMenu : MonoBehaviour
 
     private bool isRewarded;
 
-    public void LocalizeStatic_0()
+    public void LocalizeStatic()
     {
         if (keeperObj == null) {
             return;

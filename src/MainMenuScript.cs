@@ -72,7 +72,7 @@ public class MainMenuScript : MonoBehaviour {
 		string buffstr = (Lang.ex [0] == keeper.GetCurrentLang ()) ? Lang.ex [1] : Lang.ex [0];
 		// The language must be loaded before the panels below re-read their words.
 		keeper.LoadLang (buffstr);
-		gameMenu.LocalizeStatic_0 ();
+		gameMenu.LocalizeStatic ();
 		promptPan.LocalizeStatic ();
 		LocalizeStatic ();
 		menuNav.UpdateCar ();

@@ -62,13 +62,13 @@ public class RulesTests
     public void CryptoIntReadsBackWhatWasWrittenAndBelowMinusOneAsZero()
     {
         CryptoInt c = new CryptoInt(7);
-        Assert.Equal(7, c.EVR);
-        c.EVR = 123456;
-        Assert.Equal(123456, c.EVR);
-        c.EVR = -1;
-        Assert.Equal(-1, c.EVR);
-        c.EVR = -5;
-        Assert.Equal(0, c.EVR);
+        Assert.Equal(7, c.Value);
+        c.Value = 123456;
+        Assert.Equal(123456, c.Value);
+        c.Value = -1;
+        Assert.Equal(-1, c.Value);
+        c.Value = -5;
+        Assert.Equal(0, c.Value);
     }
 
     [Fact]
