@@ -47,18 +47,18 @@ public class ItemsData : MonoBehaviour {
     /// wheel gets path "carPrefabs/wheels/wheel6" on its first lookup.
     /// </summary>
     public static ListElements Get(int type, int id) {
-        ListElements o = list[type][id];
+        ListElements element = list[type][id];
 
         // auto generate element
-        if (o.id == -1) {
-            o.id = id;
+        if (element.id == -1) {
+            element.id = id;
         }
         // auto generate wheel path
-        if (type == 2 && o.path == null) {
-            o.path = "carPrefabs/wheels/wheel" + id;
+        if (type == 2 && element.path == null) {
+            element.path = "carPrefabs/wheels/wheel" + id;
         }
 
-        return o;
+        return element;
     }
 
     public class Performance {

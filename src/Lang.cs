@@ -17,7 +17,7 @@ public class Lang  {
 	/// Supported codes; index 0 is the fallback for any unsupported code and the target when
 	/// ChangeLocalization toggles away from index 1.
 	/// </summary>
-	public static string[] ex = new string[]{"EN","RU"};
+	public static string[] codes = new string[]{"EN","RU"};
 
 	// Конструктор инициализации языков
 	public Lang(ref string language)
@@ -34,8 +34,8 @@ public class Lang  {
 			
 		// A system code such as "DE" passes the checks above but has no entry here, so it falls
 		// back to "EN".
-		if (!ex.Contains (language)) {
-			language = ex [0];
+		if (!codes.Contains (language)) {
+			language = codes [0];
 		}
 		// Saves the resolved code, so the next empty argument reuses it instead of asking the
 		// system again.
@@ -49,8 +49,8 @@ public class Lang  {
 	{
         // English reads Resources/values/strings and other codes read values-<code in lower
         // case>/strings, for example "RU" reads values-ru/strings.
-        string n = language == "EN" ? "values" : "values-" + language.ToLower();
-        TextAsset textAsset = (TextAsset)Resources.Load( n + "/strings");
+        string folder = language == "EN" ? "values" : "values-" + language.ToLower();
+        TextAsset textAsset = (TextAsset)Resources.Load( folder + "/strings");
         System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
 				// If the resource is missing, Resources.Load returns null and textAsset.text
 				// throws here.
@@ -68,13 +68,13 @@ public class Lang  {
 	}
 	/// <summary>
 	/// Maps the device language to a two-letter upper-case code. Languages not listed, and Unknown,
-	/// give "EN". Only codes present in ex are used by the constructor.
+	/// give "EN". Only codes present in codes are used by the constructor.
 	/// </summary>
 	public static string Get2LetterISOCodeFromSystemLanguage()
     {
-        SystemLanguage i = Application.systemLanguage;
+        SystemLanguage system = Application.systemLanguage;
         string name = "EN";
-		switch (i) {
+		switch (system) {
 		case SystemLanguage.Afrikaans:
 			name = "AF";
 			break;

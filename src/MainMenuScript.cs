@@ -68,10 +68,11 @@ public class MainMenuScript : MonoBehaviour {
 	
 	public void ChangeLocalization(){ 
 		
-		// Toggles between ex[0] and ex[1]. Any current code other than ex[0] switches to ex[0].
-		string buffstr = (Lang.ex [0] == keeper.GetCurrentLang ()) ? Lang.ex [1] : Lang.ex [0];
+		// Toggles between codes[0] and codes[1]. Any current code other than codes[0] switches to
+		// codes[0].
+		string code = (Lang.codes [0] == keeper.GetCurrentLang ()) ? Lang.codes [1] : Lang.codes [0];
 		// The language must be loaded before the panels below re-read their words.
-		keeper.LoadLang (buffstr);
+		keeper.LoadLang (code);
 		gameMenu.LocalizeStatic ();
 		promptPan.LocalizeStatic ();
 		LocalizeStatic ();

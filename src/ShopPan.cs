@@ -75,8 +75,8 @@ public class ShopPan : MonoBehaviour {
 			return;
 		}
 		int balance = up.Money;
-		int temp;
-		string tempString;
+		int status;
+		string stored;
         if (isFull)
         {
 			//first run
@@ -86,29 +86,29 @@ public class ShopPan : MonoBehaviour {
             }
             else if (id > 1)
             {
-				tempString = up.elGetbyVal(up._carId(), id, 3);
-				if(tempString!=string.Empty)
+				stored = up.elGetbyVal(up._carId(), id, 3);
+				if(stored!=string.Empty)
                 {
 					try
 					{
-						loaded = choosed = Convert.ToInt32(tempString);
+						loaded = choosed = Convert.ToInt32(stored);
 					}
 					catch(Exception)
                     {
 						// A stored value that is not a number is treated like no stored value, so
 						// the default below applies.
-						tempString = string.Empty;
+						stored = string.Empty;
                     }
                 }
                 // When the first item has a price, -1 marks nothing as equipped. When it is free,
                 // item 0 counts as equipped.
-                if(tempString==string.Empty) loaded = choosed = (ItemsData.list[id][0].price > 0 ? -1 : 0);
+                if(stored==string.Empty) loaded = choosed = (ItemsData.list[id][0].price > 0 ? -1 : 0);
 			}
 
         }
         for (int i = 0; i < buttons.Length; i++)
         {
-            temp = 0;
+            status = 0;
             if (id > 0)
             {
                 //update global value;
@@ -140,19 +140,19 @@ public class ShopPan : MonoBehaviour {
                 // Previewed but not equipped and affordable shows the buy state.
                 if (currValue != loaded && currValue == choosed && balance >= price)
                 {
-                    temp = 2;
+                    status = 2;
                 }
                 else if (currValue == choosed && currValue == loaded)
                 {
-                    temp = 0;
+                    status = 0;
                 }
                 else if (currValue != loaded && balance < price)
                 {
-                    temp = 1;
+                    status = 1;
                 }
                 else
                 {
-                    temp = -1;
+                    status = -1;
                 }
 
                 // The previewed item cannot be pressed again.
@@ -171,9 +171,9 @@ public class ShopPan : MonoBehaviour {
             else
             {
 				//Cent-Title Text
-                Text tempCenter = buttons[i].transform.Find("TextCost").GetComponent<Text>();
+                Text costText = buttons[i].transform.Find("TextCost").GetComponent<Text>();
 				//Down Left-Text : Level
-                Text tempDownLeft = GameObject.Find(this.name + "/" + buttons[i].name + "/TextLevel").GetComponent<Text>();
+                Text levelLabel = GameObject.Find(this.name + "/" + buttons[i].name + "/TextLevel").GetComponent<Text>();
                 string levelText = keeper.GWord("Level");
 				//Get the car's current level
                 int currValue = up.CarEngineGet(i);
@@ -182,9 +182,9 @@ public class ShopPan : MonoBehaviour {
                 if (currValue + 1 >= max) //if current level is maximum, disable the button and does nothing.
 				{
 					buttons[i].GetComponent<Button>().interactable = false;
-                    temp = 0;
-                    tempDownLeft.text = levelText + " Maxed";
-                    tempCenter.gameObject.SetActive(false);
+                    status = 0;
+                    levelLabel.text = levelText + " Maxed";
+                    costText.gameObject.SetActive(false);
 
 				}
 
@@ -192,37 +192,37 @@ public class ShopPan : MonoBehaviour {
                 {
 
 					int price = new ItemsData.Performance().getPrice(i, currValue + 1);
-                    tempDownLeft.text = levelText + " " + (currValue + 1) + "/" + new ItemsData.Performance().getAmount(i);
-                    if(tempCenter.gameObject.activeSelf==false)
-                        tempCenter.gameObject.SetActive(true);
-                    tempCenter.text = price.ToString();
+                    levelLabel.text = levelText + " " + (currValue + 1) + "/" + new ItemsData.Performance().getAmount(i);
+                    if(costText.gameObject.activeSelf==false)
+                        costText.gameObject.SetActive(true);
+                    costText.text = price.ToString();
                     if (balance < price)
                     {
                         buttons[i].GetComponent<Button>().interactable = false;
-                        temp = 1;
+                        status = 1;
                     }
                     else if (balance >= price)
                     {
                         buttons[i].GetComponent<Button>().interactable = true;
-                        temp = -1;
+                        status = -1;
                     }
                     else
                     {
-                        temp = -1;
+                        status = -1;
                     }
                 }
 
 			}
 			//Status
-			//temp: result
+			//status: result
 			//0: buyed
 			//1: not enough balance!
 			//2: canbuy
 			//-1: hide
-            GameObject temp_;
+            GameObject statusObj;
             try
             {
-                temp_ = GameObject.Find(this.name + "/" + buttons[i].name + "/Status");
+                statusObj = GameObject.Find(this.name + "/" + buttons[i].name + "/Status");
             }
             catch (Exception e)
             {
@@ -230,7 +230,7 @@ public class ShopPan : MonoBehaviour {
                 buttonNext.SetActive(false);
                 continue;
             }
-            temp_.GetComponent<GUISwitch>().ChangeObjectTo(temp);
+            statusObj.GetComponent<GUISwitch>().ChangeObjectTo(status);
 		}
 
 	}

@@ -138,19 +138,19 @@ public class ShopPan3d : MonoBehaviour {
 		GameObject oldItem = GameObject.Find (this.name + "/" + buttons [buttonId].name + "/3dItem");
 		if (oldItem != null) foreach (Renderer oldRend in oldItem.GetComponentsInChildren<Renderer> ()) foreach (Material m in oldRend.materials) Destroy (m);
 		Destroy (oldItem);
-		GameObject tmpObj = Instantiate (Resources.Load (ItemsData.Get(categoryId, _globalValue(buttonId)).path, typeof(GameObject))) as GameObject;
-		tmpObj.transform.parent = buttons [buttonId].transform;
-		tmpObj.AddComponent<RectTransform> ();
-		tmpObj.GetComponent<RectTransform> ().localScale = Vector3.one * 100;
-		tmpObj.GetComponent<RectTransform> ().localRotation = Quaternion.identity;
-		tmpObj.GetComponent<RectTransform> ().Rotate (0, 270, 0);
-		tmpObj.GetComponent<RectTransform> ().localPosition = new Vector3 (-65.8f, 0.5f);
-		tmpObj.name = "3dItem";
+		GameObject item = Instantiate (Resources.Load (ItemsData.Get(categoryId, _globalValue(buttonId)).path, typeof(GameObject))) as GameObject;
+		item.transform.parent = buttons [buttonId].transform;
+		item.AddComponent<RectTransform> ();
+		item.GetComponent<RectTransform> ().localScale = Vector3.one * 100;
+		item.GetComponent<RectTransform> ().localRotation = Quaternion.identity;
+		item.GetComponent<RectTransform> ().Rotate (0, 270, 0);
+		item.GetComponent<RectTransform> ().localPosition = new Vector3 (-65.8f, 0.5f);
+		item.name = "3dItem";
 		// Layer 5 is Unity's built-in UI layer; it is set on every child so the UI camera draws
 		// the whole model.
-		tmpObj.layer = 5;// 5 - UI
+		item.layer = 5;// 5 - UI
 		
-		Transform[] modelObj = tmpObj.GetComponentsInChildren<Transform> (); 
+		Transform[] modelObj = item.GetComponentsInChildren<Transform> (); 
 		for (int i = 0; i < modelObj.Length; i++) {
 			modelObj[i].gameObject.layer = 5;
 			Renderer objRend = modelObj[i].GetComponent<Renderer> ();
@@ -257,14 +257,14 @@ public class ShopPan3d : MonoBehaviour {
 	private int _getChoosed ()
 	{
 		int id = -1;
-		string tmp = up.elGetbyVal (up._carId (-1), categoryId, 3);
-		if (tmp == string.Empty) {
+		string stored = up.elGetbyVal (up._carId (-1), categoryId, 3);
+		if (stored == string.Empty) {
 			// With nothing saved, item 0 is the default only if it is free; otherwise the result
 			// is -1.
 			return (ItemsData.list [categoryId] [0].price > 0) ? -1 : 0;
 		} else {
 			// If the saved value cannot be parsed, the result stays -1.
-			try {id = System.Convert.ToInt32(tmp);} catch ( System.Exception ex ) {print(ex.Message); };
+			try {id = System.Convert.ToInt32(stored);} catch ( System.Exception ex ) {print(ex.Message); };
 		}
 		return id;
 	}

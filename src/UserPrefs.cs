@@ -13,11 +13,11 @@ public class UserPrefs : MonoBehaviour {
     }
     private struct DynItems {
         public string index;
-        public List<DynData> d;
+        public List<DynData> elements;
     }
 
     private List<DynData> dynData;
-    private List<DynItems> dI;
+    private List<DynItems> dynItems;
 
     public static string Lang {
         get {
@@ -110,12 +110,11 @@ public class UserPrefs : MonoBehaviour {
         // get id from base array
         car = ItemsData.list[0][car].id;
 
-        int p;
         // The product is computed before joining, so car id 2 gives key "x_028b10380". Bought
         // means the stored value equals the car id, so car id 0 reads as bought even when nothing
         // was stored.
-        p = getInt("x_0" + (car * 14) + "b" + (((car + 1) * 119) - 11) * (car * 15), "PLACEHOLDER_BOUGHT_KEY" + (car * 12));
-        return p == car ? 1 : 0;
+        int value = getInt("x_0" + (car * 14) + "b" + (((car + 1) * 119) - 11) * (car * 15), "PLACEHOLDER_BOUGHT_KEY" + (car * 12));
+        return value == car ? 1 : 0;
     }
     public void CarBoughtSet(int car = -1) {
         // if it is a current car
@@ -222,22 +221,22 @@ public class UserPrefs : MonoBehaviour {
     }
 
     // set int in a PlayerPrefs
-    public void setInt(string el, int value, string c1 = "PLACEHOLDER_DEFAULT_KEY") {
+    public void setInt(string el, int value, string secret = "PLACEHOLDER_DEFAULT_KEY") {
         // Only keys already read through getInt are written; an unread key is left untouched. If
         // the stored text no longer decrypts to the cached value, 0 is stored and cached instead.
-        string f1 = PlayerPrefs.GetString(el);
+        string stored = PlayerPrefs.GetString(el);
 
         // check
         int checkValue = -2;
         for (int i = 0; i < dynData.Count; i++) {
             if (dynData[i].el == el) {
                 checkValue = dynData[i].val;
-                if (checkValue.ToString() == Crypto.DecryptStringAES(f1, c1)) {
-                    PlayerPrefs.SetString(el, Crypto.EncryptStringAES(value.ToString(), c1));
+                if (checkValue.ToString() == Crypto.DecryptStringAES(stored, secret)) {
+                    PlayerPrefs.SetString(el, Crypto.EncryptStringAES(value.ToString(), secret));
                 }
                 else {
                     value = 0;
-                    PlayerPrefs.SetString(el, Crypto.EncryptStringAES(0.ToString(), c1));
+                    PlayerPrefs.SetString(el, Crypto.EncryptStringAES(0.ToString(), secret));
                 }
                 dynData[i] = new DynData { el=el, val=value };
             }
@@ -246,7 +245,7 @@ public class UserPrefs : MonoBehaviour {
     }
 
     // get int from a PlayerPrefs
-    public int getInt(string el, string c1 = "PLACEHOLDER_DEFAULT_KEY") {
+    public int getInt(string el, string secret = "PLACEHOLDER_DEFAULT_KEY") {
 
 
         // After the first read, the cached value wins over PlayerPrefs.
@@ -257,43 +256,43 @@ public class UserPrefs : MonoBehaviour {
         }
 
         // encrypted
-        string f1 = PlayerPrefs.GetString(el);
+        string stored = PlayerPrefs.GetString(el);
 
         // by default
-        int a = 0;
+        int value = 0;
 
         // A missing or "0" entry is stored as encrypted "0" and read as 0. Other text must decrypt
         // to an integer, or Convert throws.
-        if (f1 == string.Empty || f1 == "0") {
-            PlayerPrefs.SetString(el, Crypto.EncryptStringAES("0", c1));
+        if (stored == string.Empty || stored == "0") {
+            PlayerPrefs.SetString(el, Crypto.EncryptStringAES("0", secret));
         }
         else {
-            a = System.Convert.ToInt32(Crypto.DecryptStringAES(f1, c1));
+            value = System.Convert.ToInt32(Crypto.DecryptStringAES(stored, secret));
         }
 
         // save to ram
-        dynData.Add(new DynData { el=el, val = a });
+        dynData.Add(new DynData { el=el, val = value });
 
-        return a;
+        return value;
     }
 
     // dynamic parameters
     private int _getRamValueByIndexIdAndElId(int indexId, int elId) {
-        if (indexId < 0 || indexId > (dI.Count-1)) {
+        if (indexId < 0 || indexId > (dynItems.Count-1)) {
             return 0;
         }
 
-        if (elId < 0 || elId > dI[indexId].d.Count - 1) {
+        if (elId < 0 || elId > dynItems[indexId].elements.Count - 1) {
             return 0;
         }
 
-        return dI[indexId].d[elId].val;
+        return dynItems[indexId].elements[elId].val;
     }
 
     private int _getRamIndexId(string index) {
         int positionInRam = -1;
-        for (int i = 0; i < dI.Count; i++) {
-            if (dI[i].index == index) {
+        for (int i = 0; i < dynItems.Count; i++) {
+            if (dynItems[i].index == index) {
                 positionInRam = i;
                 break;
             }
@@ -303,12 +302,12 @@ public class UserPrefs : MonoBehaviour {
 
     private int _getRamElIdByIndexId(int indexId, string ramEl) {
         // ram element id
-        if (indexId < 0 || indexId > (dI.Count - 1)) {
+        if (indexId < 0 || indexId > (dynItems.Count - 1)) {
             return -1;
         }
 
-        for (int r = 0; r < dI[indexId].d.Count; r++) {
-            if (dI[indexId].d[r].el == ramEl) {
+        for (int r = 0; r < dynItems[indexId].elements.Count; r++) {
+            if (dynItems[indexId].elements[r].el == ramEl) {
                 return r;
             }
         }
@@ -319,52 +318,52 @@ public class UserPrefs : MonoBehaviour {
     /// Stored text looks like "4=3;1=2;". Empty or "0" text gives an empty list. Pairs without
     /// exactly one "=" or with a non-integer value are dropped.
     /// </summary>
-    private DynItems _getFromRom(string index, string c1 = "PLACEHOLDER_ITEMS_KEY") {
+    private DynItems _getFromRom(string index, string secret = "PLACEHOLDER_ITEMS_KEY") {
         // load
-        DynItems tDI = new DynItems {
+        DynItems items = new DynItems {
             index = index,
-            d = new List<DynData>()
+            elements = new List<DynData>()
         };
 
         // get from rom
-        string f = Crypto.DecryptStringAES(PlayerPrefs.GetString(index), c1);
+        string text = Crypto.DecryptStringAES(PlayerPrefs.GetString(index), secret);
 
-        if (f == string.Empty || f == "0") {
+        if (text == string.Empty || text == "0") {
             // needed to create this section
-            return tDI;
+            return items;
         }
 
-        string[] f2 = f.Split(";".ToCharArray());
+        string[] pairs = text.Split(";".ToCharArray());
 
-        if (f2 == null) {
-            return tDI;
+        if (pairs == null) {
+            return items;
         }
         else {
             // explode each
-            for (int i = 0; i < f2.Length; i++) {
+            for (int i = 0; i < pairs.Length; i++) {
                 // explode each
-                string[] f3 = f2[i].Split("=".ToCharArray());
+                string[] pair = pairs[i].Split("=".ToCharArray());
 
-                if (f3 == null || f3.Length != 2) {
+                if (pair == null || pair.Length != 2) {
                     continue;
                 }
 
                 int value = 0;
                 try {
-                    value = System.Convert.ToInt32(f3[1]);
+                    value = System.Convert.ToInt32(pair[1]);
                 } catch (System.Exception) {
                     continue;
                 }
 
-                tDI.d.Add(new DynData { el = f3[0], val = value });
+                items.elements.Add(new DynData { el = pair[0], val = value });
             }
         }
 
-        return tDI;
+        return items;
     }
 
     // update ram info, and get RT index from rom
-    private int _reloadItemsIntoRam(string index, string c1 = "PLACEHOLDER_ITEMS_KEY") {
+    private int _reloadItemsIntoRam(string index, string secret = "PLACEHOLDER_ITEMS_KEY") {
         // is in RAM ?
         int positionInRam = _getRamIndexId(index);
 
@@ -372,12 +371,12 @@ public class UserPrefs : MonoBehaviour {
         // at fresh data.
         if (positionInRam == -1) {
             // eh? Load!
-            dI.Add(_getFromRom(index, c1));
-            positionInRam = dI.Count - 1;
+            dynItems.Add(_getFromRom(index, secret));
+            positionInRam = dynItems.Count - 1;
         }
         else {
             // update
-            dI[positionInRam] = _getFromRom(index, c1);
+            dynItems[positionInRam] = _getFromRom(index, secret);
         }
 
         return positionInRam;
@@ -386,13 +385,13 @@ public class UserPrefs : MonoBehaviour {
     // replace values by key INT -> INT in specified place
     private void _replaceRamValuesByIndex(int indexId, int from, int to) {
         // bad ID 
-        if (indexId < 0 || indexId > (dI.Count - 1)) {
+        if (indexId < 0 || indexId > (dynItems.Count - 1)) {
             return;
         }
 
-        for (int i = 0; i < dI[indexId].d.Count; i++) {
-            if (dI[indexId].d[i].val == from) {
-                dI[indexId].d[i] = new DynData { el=dI[indexId].d[i].el, val = to };
+        for (int i = 0; i < dynItems[indexId].elements.Count; i++) {
+            if (dynItems[indexId].elements[i].val == from) {
+                dynItems[indexId].elements[i] = new DynData { el=dynItems[indexId].elements[i].el, val = to };
             }
         }
     }
@@ -400,12 +399,12 @@ public class UserPrefs : MonoBehaviour {
     // replace value in place of el in RAM array index
     private bool _replaceRamValueByIndexAndElementId(int indexId, int ramElementId, int to) {
         // bad ID 
-        if (indexId < 0 || indexId > (dI.Count - 1)) {
+        if (indexId < 0 || indexId > (dynItems.Count - 1)) {
             return false;
         }
 
-        if (ramElementId >= 0 && ramElementId < dI[indexId].d.Count) {
-            dI[indexId].d[ramElementId] = new DynData { el = dI[indexId].d[ramElementId].el, val = to };
+        if (ramElementId >= 0 && ramElementId < dynItems[indexId].elements.Count) {
+            dynItems[indexId].elements[ramElementId] = new DynData { el = dynItems[indexId].elements[ramElementId].el, val = to };
             return true;
         }
 
@@ -413,49 +412,49 @@ public class UserPrefs : MonoBehaviour {
     }
 
     // car element index
-    private string __cIndex(int carId, int listElementId) {
+    private string _itemsKey(int carId, int listElementId) {
         // Car 1 with category 2 gives "x_04d29f4bfe33".
         return "x_0" + (listElementId + (carId * 2)) + "d" + (carId + listElementId + 26) + "f" + ((listElementId) * 2) + "bfe3" + (carId + 2);
     }
-    // car element C_1eger(module password)
-    private string __cC1(int carId, int listElementId) {
+    // car element secret (module password)
+    private string _itemsSecret(int carId, int listElementId) {
         return "PLACEHOLDER_ITEM_KEY_" + (carId) + "_" + (listElementId);
     }
 
     // put to rom
     public void itemSet(int carId, int categoryId, int elementId) {
         // reload from ROM 
-        int p = _reloadItemsIntoRam(__cIndex(carId, categoryId), __cC1(carId, categoryId));
+        int positionInRam = _reloadItemsIntoRam(_itemsKey(carId, categoryId), _itemsSecret(carId, categoryId));
 
         // bough yet?
-        _replaceRamValuesByIndex(p, 3, 2);
+        _replaceRamValuesByIndex(positionInRam, 3, 2);
 
         // Value 3 marks the chosen element. Elements that held 3 drop to 2 first, so only one 3
         // remains per car and category.
-        if (!_replaceRamValueByIndexAndElementId(p, _getRamElIdByIndexId(p, elementId.ToString()), 3)) {
+        if (!_replaceRamValueByIndexAndElementId(positionInRam, _getRamElIdByIndexId(positionInRam, elementId.ToString()), 3)) {
             // append new one
-            dI[p].d.Add(new DynData { el = elementId.ToString(), val = 3 });
+            dynItems[positionInRam].elements.Add(new DynData { el = elementId.ToString(), val = 3 });
         }
 
         // write to rom
         string data = string.Empty;
         // Rebuilds the whole list, for example "0=2;4=3;", and encrypts it with the same index and
         // key it was read with.
-        for (int i = 0; i < dI[p].d.Count; i++) {
-           data += (dI[p].d[i].el + "=" + dI[p].d[i].val + ";");
+        for (int i = 0; i < dynItems[positionInRam].elements.Count; i++) {
+           data += (dynItems[positionInRam].elements[i].el + "=" + dynItems[positionInRam].elements[i].val + ";");
         }
 
         if (data == string.Empty) {
             return;
         }
 
-        PlayerPrefs.SetString(__cIndex(carId, categoryId), Crypto.EncryptStringAES(data, __cC1(carId, categoryId)));
+        PlayerPrefs.SetString(_itemsKey(carId, categoryId), Crypto.EncryptStringAES(data, _itemsSecret(carId, categoryId)));
     }
 
     // get from rom
     public int itemGet(int carId, int categoryId, int elementId) {
         // is in RAM ?
-        int positionInRam = _getRamIndexId( __cIndex(carId, categoryId));
+        int positionInRam = _getRamIndexId( _itemsKey(carId, categoryId));
         // With no cached list, both lookups return -1 and give 0, and the list is then read once
         // from PlayerPrefs. An element missing from the list yields 0.
         int ramElId = _getRamElIdByIndexId(positionInRam, elementId.ToString());
@@ -466,10 +465,10 @@ public class UserPrefs : MonoBehaviour {
         }
 
         // update
-        dI.Add(_getFromRom(__cIndex(carId, categoryId), __cC1(carId, categoryId)));
+        dynItems.Add(_getFromRom(_itemsKey(carId, categoryId), _itemsSecret(carId, categoryId)));
         
         // last but not least
-        positionInRam = _getRamIndexId(__cIndex(carId, categoryId));
+        positionInRam = _getRamIndexId(_itemsKey(carId, categoryId));
         ramElId = _getRamElIdByIndexId(positionInRam, elementId.ToString());
         ramValue = _getRamValueByIndexIdAndElId(positionInRam, ramElId);
 
@@ -479,20 +478,20 @@ public class UserPrefs : MonoBehaviour {
     // get el by value
     public string elGetbyVal(int carId, int categoryId, int val) {
         // is in RAM ?
-        int positionInRam = _getRamIndexId(__cIndex(carId, categoryId));
+        int positionInRam = _getRamIndexId(_itemsKey(carId, categoryId));
 
         if (positionInRam == -1) {
             // load
-            dI.Add(_getFromRom(__cIndex(carId, categoryId), __cC1(carId, categoryId)));
+            dynItems.Add(_getFromRom(_itemsKey(carId, categoryId), _itemsSecret(carId, categoryId)));
         }
 
-        positionInRam = _getRamIndexId(__cIndex(carId, categoryId));
+        positionInRam = _getRamIndexId(_itemsKey(carId, categoryId));
 
         // Returns the first element holding val, so 3 gives the chosen one; returns an empty
         // string if none matches.
-        for (int i = 0; i < dI[positionInRam].d.Count; i++) {
-            if (dI[positionInRam].d[i].val == val) {
-                return dI[positionInRam].d[i].el;
+        for (int i = 0; i < dynItems[positionInRam].elements.Count; i++) {
+            if (dynItems[positionInRam].elements[i].val == val) {
+                return dynItems[positionInRam].elements[i].el;
             }
         }
 
@@ -506,7 +505,7 @@ public class UserPrefs : MonoBehaviour {
 
     void Awake() {
         dynData = new List<DynData>();
-        dI = new List<DynItems> {  };
+        dynItems = new List<DynItems> {  };
     }
 
     public static bool hasKey(string param) {

@@ -5,7 +5,7 @@ public class cameraFollow : MonoBehaviour {
     public  Transform car;
     public Vector3[] camerasPosition;
     public Vector3[] camerasRotation;
-    private int xA = 1;
+    private int dragDirection = 1;
 
     private int camnow = 0;
 
@@ -60,8 +60,8 @@ public class cameraFollow : MonoBehaviour {
     }
 
     public void MenuCustomize(bool flag) {
-        float hj = (flag) ? 1 : 2;
-        Camera.main.transform.position = Vector3.up * hj;
+        float height = (flag) ? 1 : 2;
+        Camera.main.transform.position = Vector3.up * height;
     }
 
     void FixedUpdate() {
@@ -108,10 +108,10 @@ public class cameraFollow : MonoBehaviour {
                 xAngle = positionStart - Input.mousePosition.x;
 
                 if (xAngle > 0.0f) {
-                    xA = 1;
+                    dragDirection = 1;
                 }
                 else if (xAngle < 0.0f) {
-                    xA = -1;
+                    dragDirection = -1;
                 }
 
                 Camera.main.transform.RotateAround(new Vector3(0.0f, 0.0f, 0.0f), Vector3.down, xAngle * 5.0f * Time.deltaTime);
@@ -120,7 +120,7 @@ public class cameraFollow : MonoBehaviour {
             else {
                 // After release, the menu camera keeps turning 5 degrees per second in the last
                 // drag direction.
-                Camera.main.transform.RotateAround(new Vector3(0.0f, 0.0f, 0.0f), Vector3.down, xA * 5 * Time.deltaTime);
+                Camera.main.transform.RotateAround(new Vector3(0.0f, 0.0f, 0.0f), Vector3.down, dragDirection * 5 * Time.deltaTime);
             }
 
             // back button

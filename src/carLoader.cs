@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class carLoader : MonoBehaviour
 {
-	GameObject gc;
+	GameObject model;
 	public Material brakesColor;
 	public Material brakesColor2;
 	bool brakeMat = true;
@@ -119,13 +119,13 @@ public class carLoader : MonoBehaviour
 	public void Load(int carId = 0)
 	{
 		GetComponent<carMovement>().enabled = false;
-		if(gc!=null){DestroyImmediate(gc);}
+		if(model!=null){DestroyImmediate(model);}
 		transform.position = Vector3.zero;
 		transform.rotation = Quaternion.identity;
 		// The old car is destroyed immediately, not at frame end, so GetComponentsInChildren below
 		// sees only the new model.
-		gc = Instantiate(Resources.Load(ItemsData.list[0][carId].path)) as GameObject;
-		gc.transform.parent = transform;
+		model = Instantiate(Resources.Load(ItemsData.list[0][carId].path)) as GameObject;
+		model.transform.parent = transform;
 		GetComponent<Rigidbody>().mass = 1200;
 		if(carId == 3)
 		{
@@ -232,7 +232,7 @@ public class carLoader : MonoBehaviour
 
 	public void ChangeColor(string path)
 	{
-		MeshRenderer[] mr = gc.GetComponentsInChildren<MeshRenderer>();
+		MeshRenderer[] mr = model.GetComponentsInChildren<MeshRenderer>();
 		Material newc = Instantiate(Resources.Load(path, typeof(Material))) as Material;
 		for (int k=0;k<mr.Length;k++)
 		{
@@ -250,10 +250,10 @@ public class carLoader : MonoBehaviour
 	{
 		// Skips the material copy when the requested state is already shown; Load sets brakeMat
 		// true first so false always repaints.
-		if(gc==null || brakeMat==toBrakes)
+		if(model==null || brakeMat==toBrakes)
 		{return;}
 		brakeMat = toBrakes; // hold
-		MeshRenderer[] mr = gc.GetComponentsInChildren<MeshRenderer>();
+		MeshRenderer[] mr = model.GetComponentsInChildren<MeshRenderer>();
 		for (int k=0;k<mr.Length;k++)
 		{
 			Material[] mats = mr[k].materials;

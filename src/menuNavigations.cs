@@ -118,9 +118,9 @@ public class menuNavigations : MonoBehaviour {
     }
     if (id == 0) {
       keeper.showOnLoad = true;
-      carLoader lo = FindObjectOfType<carLoader>();
+      carLoader loader = FindObjectOfType<carLoader>();
       // LoadNext(1) is called once per entry in ItemsData.list[0].
-      for (int c = 0; c < ItemsData.list[0].Count; c++) lo.LoadNext(1);
+      for (int c = 0; c < ItemsData.list[0].Count; c++) loader.LoadNext(1);
     }
   }
   public void LoadStatic (int id) {

@@ -99,10 +99,10 @@ public class trafficArr : MonoBehaviour {
     int r = Random.Range(0, ItemsData.list[0].Count);
 	
 	
-	GameObject bEd = Instantiate(Resources.Load(ItemsData.list[0][r].path)) as GameObject;
-	bEd.transform.parent = traffic.transform;
+	GameObject model = Instantiate(Resources.Load(ItemsData.list[0][r].path)) as GameObject;
+	model.transform.parent = traffic.transform;
 	
-	MeshRenderer[] mrs = bEd.GetComponentsInChildren<MeshRenderer>();
+	MeshRenderer[] mrs = model.GetComponentsInChildren<MeshRenderer>();
 	// Picks one of Color0–Color7, whose copy is destroyed once its colour is read. Only materials
 	// named "color (Instance)" are tinted; Unity appends " (Instance)" to copies returned by
 	// .materials.
@@ -121,13 +121,13 @@ public class trafficArr : MonoBehaviour {
     traffic.GetComponent<trafficBot>().Line = line;
     return traffic;
   }
-  GameObject PlaceIn (int line, GameObject traf, bool flag) {
+  GameObject PlaceIn (int line, GameObject traf, bool ahead) {
     // The name is kept because isTrafficNear recognises the car itself by name.
     string oldName = traf.name;
     // The renderers' own material copies, tinted in Place, go with the car.
     foreach (MeshRenderer mr in traf.GetComponentsInChildren<MeshRenderer>()) foreach (Material m in mr.materials) Destroy(m);
     Destroy(traf);
-    int rz = flag ? Random.Range(120, 220) : -100;
+    int rz = ahead ? Random.Range(120, 220) : -100;
         traf = Place(line, car.position.z + rz);
     traf.name = oldName;
     traf.SetActive(false);
