@@ -187,7 +187,7 @@ public class GameGui : MonoBehaviour
 			speedText.fontSize = 32;
 		}
 		pointsText.text = points.ToString() + keeper.GWord("m"); // length
-		speedText.text = (((int)(car.GetComponent<Rigidbody>().velocity.magnitude * 3.6))).ToString() + " " + keeper.GWord("kmph"); // speed
+		speedText.text = ((int)(car.GetComponent<Rigidbody>().velocity.magnitude * 3.6)).ToString() + " " + keeper.GWord("kmph"); // speed
 	}
   	
   	void LateUpdate()
@@ -200,7 +200,7 @@ public class GameGui : MonoBehaviour
 	{
 		points = (int)car.position.z;
 		pointsText.text = points.ToString() + keeper.GWord("m");
-		speedText.text = (((int)(car.GetComponent<Rigidbody>().velocity.magnitude * 3.6))).ToString() + " " + keeper.GWord("kmph");
+		speedText.text = ((int)(car.GetComponent<Rigidbody>().velocity.magnitude * 3.6)).ToString() + " " + keeper.GWord("kmph");
 		// Adds at most one kilometer per frame until levelProgress matches points/1000.
 		if(levelProgress < points/1000)
 		{LevelProgress(1);}

@@ -82,9 +82,9 @@ public class GameMenu : MonoBehaviour
     {
         for (int i = 0; i < buttonMultiply.Length; i++) {
             if (to == i) {
-                buttonMultiply[i].gameObject.SetActive(true);
+                buttonMultiply[i].SetActive(true);
             } else {
-                buttonMultiply[i].gameObject.SetActive(false);
+                buttonMultiply[i].SetActive(false);
             }
         }
     }
@@ -185,7 +185,7 @@ public class GameMenu : MonoBehaviour
             Pause();
         } else if (isGameOver == true && isRewarded == false && guiScript.getMoney() >= 100) {
             SwitchMultiply(keeper.adcolonyManager.IsAdAvailable ? 1 : 0);
-        } else if (isRewarded == true && buttonMultiply[1].gameObject.activeSelf == true) {
+        } else if (isRewarded == true && buttonMultiply[1].activeSelf == true) {
             SwitchMultiply();
         }
     }
@@ -241,7 +241,7 @@ public class GameMenu : MonoBehaviour
 
                 } else if (i == 1) {
                     calculations[i].text = keeper.GWord("Cars overtaken") + "  " + guiScript.getTraffic();
-                    coins.text = (guiScript.getTrafficMoney()).ToString();
+                    coins.text = guiScript.getTrafficMoney().ToString();
                     
                 } else if (i == 2) {
                     calculations[i].text = keeper.GWord("Bonus") + ": ";
@@ -251,7 +251,7 @@ public class GameMenu : MonoBehaviour
                     
                 } else if (i == 3) {
                     calculations[i].text = keeper.GWord("Total") + ": ";
-                    coins.text = (guiScript.getMoney()).ToString();
+                    coins.text = guiScript.getMoney().ToString();
                 }
             }
 
@@ -326,7 +326,7 @@ public class GameMenu : MonoBehaviour
 
     public int CarAxisGet()
     {
-        return (int)UserPrefs.CarAxisControl;
+        return UserPrefs.CarAxisControl;
     }
 
     /// <summary>
@@ -342,7 +342,7 @@ public class GameMenu : MonoBehaviour
 
     public int CarGasGet()
     {
-        return (int)UserPrefs.CarGasButton;
+        return UserPrefs.CarGasButton;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public class ShopBut3d : MonoBehaviour {
 	}
 	
 	public bool Interactable {
-		set { statusButton.GetComponent<Button>().interactable = value; }
+		set { statusButton.interactable = value; }
 	}
 
 	public string ButtonText {

@@ -254,7 +254,7 @@ public class ShopPan : MonoBehaviour {
 	
 	public void Buy()
     {
-		int price = 100000;
+		int price;
         if (id > 0)
         {
 			if (id > 1){

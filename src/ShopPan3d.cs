@@ -170,14 +170,12 @@ public class ShopPan3d : MonoBehaviour {
 	
 	private void Buy ()
 	{
-		// The initial value is replaced by the list price before it is used.
-		int cost = 100000;
 		int itemstat = up.itemGet (up._carId (-1), categoryId, selected);
 		// Saved state 2 means bought and 3 means installed; both skip the purchase.
 		if (itemstat == 2 || itemstat == 3)
 			return;
 
-		cost = ItemsData.list [categoryId] [selected].price;
+		int cost = ItemsData.list [categoryId] [selected].price;
 		if (up.Money >= cost) {
 			// A negative price is never charged.
 			if(cost < 0){

@@ -125,7 +125,7 @@ public class UserPrefs : MonoBehaviour {
         // get id from base array
         car = ItemsData.list[0][car].id;
 
-        setInt("x_0" + (car * 14) + "b" + (((car + 1) * 119) - 11) * (car * 15), (int)car, "PLACEHOLDER_BOUGHT_KEY" + (car * 12));
+        setInt("x_0" + (car * 14) + "b" + (((car + 1) * 119) - 11) * (car * 15), car, "PLACEHOLDER_BOUGHT_KEY" + (car * 12));
     }
 
     public void CarItemBuy(int type, int value, int car = -1) {

@@ -32,7 +32,7 @@ public class audioList : MonoBehaviour
     {
         bool muted = UserPrefs.isMusicMuted(sourceIndex);
         controlledAudioSource.mute = muted;
-        return (muted);
+        return muted;
     }
 
     public void SwitchMute()

@@ -161,12 +161,8 @@ public class cameraFollow : MonoBehaviour {
             transform.parent = car;
             transform.localScale = Vector3.one;
 
-            transform.localPosition = new Vector3(
-                camerasPosition[camnow].x,
-                camerasPosition[camnow].y,
-                camerasPosition[camnow].z
-            );
-            transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            transform.localPosition = camerasPosition[camnow];
+            transform.localRotation = Quaternion.identity;
         }
 
         // to memory

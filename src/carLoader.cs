@@ -48,7 +48,7 @@ public class carLoader : MonoBehaviour
 		FindObjectOfType<menuNavigations>().CarBoughtStatPans(isBought);
 		if(!isBought)
 		{
-			GameObject.Find("PanelCarBuy/Money").GetComponent<Text>().text = (ItemsData.list[0][carI].price).ToString();
+			GameObject.Find("PanelCarBuy/Money").GetComponent<Text>().text = ItemsData.list[0][carI].price.ToString();
 			bool enoughtMoney = up.Money >= ItemsData.list[0][carI].price;
 			GameObject.Find("PanelCarBuy/Button").GetComponent<Button>().interactable = enoughtMoney;
 			GameObject.Find("PanelCarBuy/Money").GetComponent<Text>().color = enoughtMoney ? new Color(1f,0.8f,0.1f) : new Color(0.75f,0f,0f);

@@ -191,7 +191,6 @@ public class carMovement : MonoBehaviour
 		if(wheels==null)
 		{
 			// wheel reload
-			wheels = new Transform[GetComponentInChildren<wheelRender>().GetWheelsTransform().Length];
 			wheels = GetComponentInChildren<wheelRender>().GetWheelsTransform();
 		}
 		return wheels[n].gameObject.GetComponentInParent<WheelCollider>();
@@ -234,7 +233,7 @@ public class carMovement : MonoBehaviour
 				hiLimit = speedLimit * gearRatio[gear];
 			}
 			// gear offset
-			gearOffset = (float)gear * (0.5f / gearRatio.Length) + 1f;
+			gearOffset = gear * (0.5f / gearRatio.Length) + 1f;
 		}
 		pitch = ( speed - loLimit ) / ( hiLimit - loLimit ) + gearOffset;
 		audio.pitch = pitch;

@@ -34,10 +34,8 @@ public class endlessObjects : MonoBehaviour
         objects = new GameObject[24];
         // Each segment owns two grass decorations, one per roadside.
         sObjects = new GameObject[24][];
-        float posZ = 0;
-
         // Ресет
-        posZ = -interval * (objects.Length / 2);
+        float posZ = -interval * (objects.Length / 2);
 
         // Замораживаем время
         Time.timeScale = 0;
@@ -75,7 +73,7 @@ public class endlessObjects : MonoBehaviour
 
             // Untres specific line for trigger which enable/disable gift & roadCones
             GameObject triggerObj = new GameObject();
-            triggerObj.GetComponent<Transform>().parent = objects[i].transform;
+            triggerObj.transform.parent = objects[i].transform;
             triggerObj.AddComponent<BoxCollider>();
             triggerObj.name = "RoadCollider";
             // A layer-8 trigger spanning the segment, 20 high and centred 10 below, used to toggle

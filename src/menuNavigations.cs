@@ -198,9 +198,9 @@ public class menuNavigations : MonoBehaviour {
             // Open panels 0–3 are closed by simulating a click on their toggle button, so the
             // button state stays in step. Higher panels are simply hidden.
             case 0: buttonConfig.OnPointerClick (new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
-            case 1: buttonShopColor.gameObject.GetComponentInParent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
-            case 2: buttonShopParts.gameObject.GetComponentInParent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
-            case 3: buttonShopEngine.gameObject.GetComponentInParent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
+            case 1: buttonShopColor.OnPointerClick(new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
+            case 2: buttonShopParts.OnPointerClick(new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
+            case 3: buttonShopEngine.OnPointerClick(new UnityEngine.EventSystems.PointerEventData (UnityEngine.EventSystems.EventSystem.current)); break;
             default: panels[c].SetActive(false); break;
           }
         }

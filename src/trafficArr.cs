@@ -15,9 +15,8 @@ public class trafficArr : MonoBehaviour {
     int line = 1;
     for (int c = 0; c < traffic.Length; c++) {// place traffic in other places at start
       if (line == 3) {
-        int z = 0;
         // Lane 3 cars spawn at least 6 units from z 0, ahead or behind.
-        z = Random.Range(0, 2) == 1? Random.Range(6, 60): Random.Range(-6, -60);
+        int z = Random.Range(0, 2) == 1? Random.Range(6, 60): Random.Range(-6, -60);
         traffic[c] = Place(line, z);
       }
       else traffic[c] = Place(line, Random.Range(-(50 + 10), 50 + 10));

@@ -7,7 +7,6 @@ public class trafficBot : MonoBehaviour {
   float power = 250f;
   WheelCollider GetCollider (int n) {
     if (wheels == null) {
-      wheels = new Transform[GetComponentInChildren<wheelRender>().GetWheelsTransform().Length];
       wheels = GetComponentInChildren<wheelRender>().GetWheelsTransform();
     }
     return wheels[n].gameObject.GetComponentInParent<WheelCollider>();
@@ -56,7 +55,6 @@ public class trafficBot : MonoBehaviour {
     LoadLine();
     maxSpeed = Random.Range(50, 70);
     transform.rotation = Quaternion.identity;
-    wheels = new Transform[GetComponentInChildren<wheelRender>().GetWheelsTransform().Length];
     wheels = GetComponentInChildren<wheelRender>().GetWheelsTransform();
     car = GameObject.Find("car").transform;
     // isLeaded is 0 for a car behind the player, -1 once ahead, and 1 after being passed;
@@ -148,7 +146,7 @@ public class trafficBot : MonoBehaviour {
       GetCollider(0).motorTorque = powerdyn;
       GetCollider(1).motorTorque = powerdyn;
     }
-    else if ((GetComponent<Rigidbody>().velocity.magnitude) * 3.6 > maxSpeed) powerdyn = 0f;
+    else if (GetComponent<Rigidbody>().velocity.magnitude * 3.6 > maxSpeed) powerdyn = 0f;
     else {
       GetCollider(0).brakeTorque = 0f;
       GetCollider(1).brakeTorque = 0f;

@@ -65,7 +65,6 @@ using UnityEngine;
 		if(WheelCol==null)
 		{
 			WheelPad = new Transform[gameObject.GetComponentsInChildren<WheelCollider>().Length];
-			WheelCol = new WheelCollider[gameObject.GetComponentsInChildren<WheelCollider>().Length];
 			WheelCol = gameObject.GetComponentsInChildren<WheelCollider>();
 		}
 		WheelTr = new Transform[WheelCol.Length];
