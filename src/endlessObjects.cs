@@ -33,7 +33,7 @@ public class endlessObjects : MonoBehaviour
         // Стартовый ресет
         objects = new GameObject[24];
         // Each segment owns two grass decorations, one per roadside.
-        sObjects = new GameObject[24][];
+        sObjects = new GameObject[objects.Length][];
         // Ресет
         float posZ = -interval * (objects.Length / 2);
 

@@ -19,7 +19,7 @@ public class trafficArr : MonoBehaviour {
         int z = Random.Range(0, 2) == 1? Random.Range(6, 60): Random.Range(-6, -60);
         traffic[c] = Place(line, z);
       }
-      else traffic[c] = Place(line, Random.Range(-(50 + 10), 50 + 10));
+      else traffic[c] = Place(line, Random.Range(-60, 60));
       traffic[c].name = "Traffic" + c;
       if (isTrafficNear(traffic[c])) {
         Destroy(traffic[c]);
@@ -59,14 +59,14 @@ public class trafficArr : MonoBehaviour {
           else if (traffic[c].transform.position.z < car.position.z) {
             // Inactive cars more than 100 behind are pulled up to 99 behind, so they enter the
             // window.
-            SetTrafficPosition(traffic[c], car.position.z - 100f + 1f);
+            SetTrafficPosition(traffic[c], car.position.z - 99f);
           }
         }
       }
       else if (car.position.z + 150f < traffic[c].transform.position.z) {// place traffic that is too far away on a new place with new settings.
         traffic[c] = PlaceIn(traffic[c].GetComponent<trafficBot>().Line, traffic[c], false);
       }
-      else if (car.position.z - (50 + 50) - (5 + 15) > traffic[c].transform.position.z) {
+      else if (car.position.z - 120f > traffic[c].transform.position.z) {
         traffic[c] = PlaceIn(traffic[c].GetComponent<trafficBot>().Line, traffic[c], true);
       }
     }
@@ -81,8 +81,8 @@ public class trafficArr : MonoBehaviour {
       for (int a = 0; a < ids.Length; a++) {
         if (traf.name == traffic[ids[a]].name) continue;
         if (! traffic[ids[a]].activeSelf) continue;
-        if (traffic[ids[a]].transform.position.z > traf.transform.position.z - (5 + 15)) {
-          if (traffic[ids[a]].transform.position.z < traf.transform.position.z + (5 + 15)) {
+        if (traffic[ids[a]].transform.position.z > traf.transform.position.z - 20) {
+          if (traffic[ids[a]].transform.position.z < traf.transform.position.z + 20) {
             return true;
           }
         }
