@@ -159,7 +159,7 @@ public class GameMenu : MonoBehaviour
     // Музыка
     private void Music()
     {
-        audio.mute = audio.mute ? false : true;
+        audio.mute = !audio.mute;
 
         UserPrefs.setMusicMute(0, audio.mute);
     }
@@ -225,7 +225,7 @@ public class GameMenu : MonoBehaviour
 
             GameObject scoreText = panels[0].transform.Find("PanelAchieve/TextNewScore").gameObject;
             // A new-score banner appears only when this run strictly beats the stored score.
-            scoreText.SetActive(guiScript.getPoints() > FindObjectOfType<UserPrefs>().Score ? true : false);
+            scoreText.SetActive(guiScript.getPoints() > FindObjectOfType<UserPrefs>().Score);
             if (scoreText.activeSelf) {
                 scoreText.GetComponent<Text>().text = keeper.GWord("NEW SCORE SET");
             }
@@ -425,7 +425,7 @@ public class GameMenu : MonoBehaviour
                 camFollow.ChangeCamera();
                 break;
             case 1:
-                UserPrefs.setMusicMute(1, UserPrefs.isMusicMuted(1) ? false : true);
+                UserPrefs.setMusicMute(1, !UserPrefs.isMusicMuted(1));
                 break;
             case 2:
                 Music();

@@ -156,7 +156,7 @@ public class ShopPan : MonoBehaviour {
                 }
 
                 // The previewed item cannot be pressed again.
-                buttons[i].GetComponent<Button>().interactable = (currValue == choosed) ? false : true;
+                buttons[i].GetComponent<Button>().interactable = currValue != choosed;
                 buttons[i].GetComponentInChildren<Text>().text = price.ToString();
 
                 if (currValue == loaded)

@@ -240,7 +240,7 @@ public class ShopPan3d : MonoBehaviour {
 		if (_globalValue (buttonId) == 0 && ItemsData.list [categoryId][0].price <= 0 && up.elGetbyVal (up._carId (-1), categoryId, 3) == string.Empty) {
 			return true;
 		}
-		return ((up.itemGet(up._carId(-1), categoryId, _globalValue (buttonId)) == 3) ? true : false);
+		return up.itemGet(up._carId(-1), categoryId, _globalValue (buttonId)) == 3;
 	}
 
 	private bool _isBought (int buttonId)
@@ -249,7 +249,7 @@ public class ShopPan3d : MonoBehaviour {
 		if (_globalValue (buttonId) == 0 && ItemsData.list [categoryId][0].price <= 0) {
 			return true;
 		}
-		return ((up.itemGet(up._carId(-1), categoryId, _globalValue (buttonId)) == 2) ? true : false);
+		return up.itemGet(up._carId(-1), categoryId, _globalValue (buttonId)) == 2;
 	}
 
 	private int _getChoosed ()

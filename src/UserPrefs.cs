@@ -39,7 +39,7 @@ public class UserPrefs : MonoBehaviour {
 
     public static bool isMusicMuted(int index) {
         // Only 916 means muted. A missing key reads as 0 and so as unmuted.
-        return UnityEngine.PlayerPrefs.GetInt("x_04cf10" + (index * 2)) == 916 ? true : false;
+        return UnityEngine.PlayerPrefs.GetInt("x_04cf10" + (index * 2)) == 916;
     }
 
     public static void setMusicMute(int index, bool value) {

@@ -14,7 +14,7 @@ public class audioConf : MonoBehaviour {
 	private void Music()
 	{
 		// Flips the mute state and saves it to slot 0.
-		audio.mute = (audio.mute ? false : true);
+		audio.mute = !audio.mute;
 		UserPrefs.setMusicMute (0, audio.mute);
 	}
 

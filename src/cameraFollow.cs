@@ -25,7 +25,7 @@ public class cameraFollow : MonoBehaviour {
     /// Resets the drag origin so the next drag measures from where it starts.
     /// </summary>
     public void ChangeMouseStatus() {
-        mousePressed = mousePressed ? false : true;
+        mousePressed = !mousePressed;
         positionStart = 0.0f;
     }
 

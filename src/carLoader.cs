@@ -44,7 +44,7 @@ public class carLoader : MonoBehaviour
 
 	public void CheckCar()
 	{
-		bool isBought = up.CarBoughtGet(carI)==1 ? true : false;
+		bool isBought = up.CarBoughtGet(carI)==1;
 		FindObjectOfType<menuNavigations>().CarBoughtStatPans(isBought);
 		if(!isBought)
 		{

@@ -147,7 +147,7 @@ public class endlessObjects : MonoBehaviour
         for (int i = 0; i < 2; i++) {
 
             // Делаем/Не делаем обьект
-            bool active = Random.Range(0, 2) == 0 ? true : false;
+            bool active = Random.Range(0, 2) == 0;
             sObjects[id][i].SetActive(active);
 
             if (active) {

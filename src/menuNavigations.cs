@@ -106,12 +106,12 @@ public class menuNavigations : MonoBehaviour {
       }
       UpdateButtonColor();
     }
-    canvases[0].SetActive(id == 1 ? false: true); // PreGameCanvas
-    GameObject.Find("car").GetComponent<carMovement>().enabled = id == 1? true: false;
-    GameObject.Find("car").GetComponent<AudioSource>().enabled = id == 1? true: false;
-    for (int c = 0; c < InGame.Length; c++) InGame[c].SetActive( id == 1 ? true : false);
+    canvases[0].SetActive(id != 1); // PreGameCanvas
+    GameObject.Find("car").GetComponent<carMovement>().enabled = id == 1;
+    GameObject.Find("car").GetComponent<AudioSource>().enabled = id == 1;
+    for (int c = 0; c < InGame.Length; c++) InGame[c].SetActive(id == 1);
     for (int c = 0; c < InMenu.Length; c++) {
-      InMenu[c].SetActive( id == 0 ? true : false);
+      InMenu[c].SetActive(id == 0);
       // Menu-only objects are destroyed rather than hidden, so they cannot be shown again without
       // reloading the scene.
       if (id == 1) Destroy(InMenu[c]);
