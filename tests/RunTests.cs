@@ -197,7 +197,7 @@ public class RunTests
         StartRun();
         UserPrefs up = Play.Find<UserPrefs>();
         up.Score = up.Score + 1000;  // a best score that this run won't beat
-        // issue 7: a pause and a resume without a new best score, then a crash into a slower car
+        // a pause and a resume without a new best score, then a crash into a slower car
         Assert.DoesNotContain("NEW SCORE SET", Play.Do("click Pause", "show"));
         Play.Do("click Continue");
         trafficArr arr = Play.Find<trafficArr>();
