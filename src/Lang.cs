@@ -68,7 +68,7 @@ public class Lang  {
 	}
 	/// <summary>
 	/// Maps the device language to a two-letter upper-case code. Languages not listed, and Unknown,
-	/// give "EN". Only codes present in codes are used by the constructor.
+	/// give "EN". Only the codes listed in Lang.codes are used by the constructor.
 	/// </summary>
 	public static string Get2LetterISOCodeFromSystemLanguage()
     {
